@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Forwards popup button presses as EventManager events. OK also closes the popup, Cancel does not.
+/// </summary>
+public class PopUpMenuListener : MonoBehaviour
+{
+    public GameObject rateUsComponents;
+    public bool isRateUs;
+
+    private void OnEnable()
+    {
+        if (isRateUs)
+        {
+            rateUsComponents.SetActive(true);
+        }
+        else
+        {
+            rateUsComponents.SetActive(false);
+        }
+    }
+
+    public void OkButton()
+    {
+        ZUIManager zui = FindObjectOfType<ZUIManager>();
+        zui.ClosePopup();
+
+        EventManager.TriggerEvent(EventManager.instance.Popup_OKButton);
+    }
+
+    public void CancelButton()
+    {
+        EventManager.TriggerEvent(EventManager.instance.Popup_Cancel);
+    }
+}
