@@ -52,11 +52,13 @@ public class HurdleMovement : MonoBehaviour, IHurdleMovement
             birdCollider.enabled = true;
         }
         EventManager.StartListening(EventManager.instance.GamePauseEvent, OnGamePause);
+        EventManager.StartListening(EventManager.instance.GameUnPaused, OnGameUnPaused);
     }
 
     private void OnDisable()
     {
         EventManager.StopListening(EventManager.instance.GamePauseEvent, OnGamePause);
+        EventManager.StopListening(EventManager.instance.GameUnPaused, OnGameUnPaused);
     }
     void OnGamePause()
     {

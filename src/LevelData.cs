@@ -34,7 +34,7 @@ public class LevelData : MonoBehaviour
             return;
         }
 
-        bool isUnlocked = GameConstants.isItemUnlocked("Level_" + currLevel);
+        bool isUnlocked = GameConstants.isItemUnlocked(GameConstants.levelString + (currLevel - 1));
         levelLockedBG.gameObject.SetActive(!isUnlocked);
 
     }

@@ -181,6 +181,7 @@ public class LevelSelectionListener : MonoBehaviour
         }
         else
         {
+            AddAnalyticEvent(GameConstants.levelMode, levelNumber);
             // For example, with levelStartIndex 2, level 1 becomes build index 2.
             levelNumber += GameConstants.levelStartIndex - 1;
             // Levels beyond the build's scene count are ignored silently, with no fade or load.
@@ -211,9 +212,9 @@ public class LevelSelectionListener : MonoBehaviour
         {
             GameConstants.gameMode = GameConstants.GAMEMODE.DEFAULT;
             GameConstants.levelMode = GameConstants.LEVELMODE.DEFAULT;
-            // GetTheLastUnlockedLevel already returns index + 1, so this opens the level after the
-            // latest unlocked one.
-            OpenLevel(GetTheLastUnlockedLevel() + 1);
+            // GetTheLastUnlockedLevel already returns index + 1, the number of the latest unlocked
+            // level.
+            OpenLevel(GetTheLastUnlockedLevel());
         }
     }
 
