@@ -10,7 +10,8 @@ public static class Program
 {
     static void Say(string text) { Console.WriteLine(">> " + text); }
 
-    public static void Main()
+    // Exits with 1 when the playthrough could not be played to its end.
+    public static int Main()
     {
         StandIn.PlayerPrefsFile(Path.Combine(Directory.GetCurrentDirectory(), "game.prefs"));
         Scenes.Register();
@@ -25,7 +26,7 @@ public static class Program
         if (SceneManager.GetActiveScene().buildIndex == SceneManager.sceneCountInBuildSettings - 1)
         {
             Say("The tutorial opens");
-            if (!Player.PlayLevel(Say)) return;
+            if (!Player.PlayLevel(Say)) return 1;
             Say("Tap Next");
             Scenes.Level.NextButton.onClick.Invoke();
             StandIn.Run(1.5f);
@@ -43,7 +44,7 @@ public static class Program
                 StandIn.Run(1.5f);
             }
         }
-        if (!won) return;
+        if (!won) return 1;
 
         Scenes.LevelScene scene = Scenes.Level;
         Say("Tap Collect");
@@ -69,6 +70,7 @@ public static class Program
                 + (data.levelBG.sprite == menu.LevelSelection.selectedSprite ? " (latest)" : ""));
         }
         Say("End of the playthrough; run again to go on with the saved game.");
+        return 0;
     }
 }
 

@@ -449,7 +449,7 @@ public static class Scenes
         ps.playersContainer = Make("SelectionPlayers", null, 20f, 0f, 0f);
         ps.playerSelectionCamera = Add<Camera>(Make("SelectionCamera", null, 20f, 1f, -3f));
         ps.imageToDisplayPlayers = Add<RawImage>(Make("PlayersImage", go));
-        ps.moveToTransform = Make("CameraTarget", null).transform;
+        ps.moveToTransform = Make("CameraTarget", ps.playersContainer).transform;
         ps.buyButton = Image(go, "BuyButton");
         ps.selectedPlayerImage = Image(go, "SelectedMarker");
         ps.lockedSprite = Sprite("Locked");

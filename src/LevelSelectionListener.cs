@@ -213,8 +213,11 @@ public class LevelSelectionListener : MonoBehaviour
             GameConstants.gameMode = GameConstants.GAMEMODE.DEFAULT;
             GameConstants.levelMode = GameConstants.LEVELMODE.DEFAULT;
             // GetTheLastUnlockedLevel already returns index + 1, the number of the latest unlocked
-            // level.
-            OpenLevel(GetTheLastUnlockedLevel());
+            // level, which is set up as a level button would before it opens.
+            int lastUnlockedLevel = GetTheLastUnlockedLevel();
+            GameConstants.currentLevel = lastUnlockedLevel;
+            GameConstants.levelDifficulty = (GameConstants.LevelDifficulty)GameConstants.difficulties_Level[lastUnlockedLevel];
+            OpenLevel(lastUnlockedLevel);
         }
     }
 

@@ -78,6 +78,9 @@ public class SaveMenuListener : MonoBehaviour
     void OnVideoCompleted()
     {
         HudManager.instance.SavedByVideo();
+        // One video saves once; a later video on the failed menu must not save again.
+        EventManager.StopListening(EventManager.instance.OnRewardedAd_Completed, OnVideoCompleted);
+        EventManager.StopListening(EventManager.instance.OnRewardedAd_NoVideo, OnVideoCancelled);
     }
 
     void StopListeningAds()
