@@ -307,9 +307,9 @@ public class LevelTests : GameTest
     }
 
     // A punch placed just short of the target and thrown at it.
-    static GameObject Throw(Vector3 target, float from = 1.5f)
+    static GameObject Throw(Vector3 target, float from = 1.5f, GameObject prefab = null)
     {
-        GameObject punch = UnityEngine.Object.Instantiate(Scenes.Weapons[0]);
+        GameObject punch = UnityEngine.Object.Instantiate(prefab ?? Scenes.Weapons[0]);
         punch.transform.position = target - Vector3.forward * from;
         Rigidbody body = punch.GetComponent<Rigidbody>();
         body.useGravity = false;
@@ -319,7 +319,7 @@ public class LevelTests : GameTest
 
     // Rule: what a punch does to what it hits.
     [Fact]
-    public void HitsKillOnceStopAtLightningKnockTheSignLooseAndDownABird()
+    public void HitsKillOnceStopAtLightningKnockTheSignLooseDownABirdAndSidePunchesKill()
     {
         Scenes.LevelScene l = OpenLevel(2);
         EnemyDeathManager enemy = l.Enemies[0];
@@ -354,6 +354,14 @@ public class LevelTests : GameTest
         StandIn.Run(0.3f);
         Assert.Equal("Death", bird.transform.GetChild(0).GetComponent<Animator>().CurrentState);
         Assert.False(bird.GetComponent<BoxCollider>().enabled);
+
+        // A golden punch's side punch kills what it hits too.
+        EnemyDeathManager other = l.Enemies[1];
+        GameObject side = Throw(other.transform.position + Vector3.up, prefab: Scenes.GoldenPunch.transform.GetChild(2).gameObject);
+        StandIn.Run(0.3f);
+        Assert.True(other.isDead);
+        Assert.False(side.activeSelf);
+        Assert.Equal(2, deaths);
     }
 
     // Rule: a tap with no punch left.

@@ -6,8 +6,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HumanBodyBones { Hips, Spine, LeftHand, RightHand }
-    public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
+    public enum HumanBodyBones { Spine, LeftHand, RightHand }
+    public enum AvatarIKGoal { LeftHand, RightHand }
 
     public struct AnimatorStateInfo
     {

@@ -38,13 +38,12 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 offset;
         public Vector2 size = new Vector2(1f, 1f);
     }
 
     public class Rigidbody2D : Component { }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse }
 
     public class Rigidbody : Component
     {
@@ -57,13 +56,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            switch (mode)
-            {
-                case ForceMode.Impulse: velocity += force / mass; break;
-                case ForceMode.VelocityChange: velocity += force; break;
-                case ForceMode.Acceleration: velocity += force * Time.deltaTime; break;
-                default: velocity += force / mass * Time.deltaTime; break;
-            }
+            velocity += mode == ForceMode.Impulse ? force / mass : force / mass * Time.deltaTime;
         }
     }
 
@@ -213,9 +206,8 @@ namespace UnityEngine
         {
             Vector3 sa = a.transform.lossyScale, sb = b.transform.lossyScale;
             Vector3 ca = a.transform.position, cb = b.transform.position;
-            float ax = ca.x + a.offset.x * sa.x, ay = ca.y + a.offset.y * sa.y, bx = cb.x + b.offset.x * sb.x, by = cb.y + b.offset.y * sb.y;
-            return Math.Abs(ax - bx) <= (Math.Abs(a.size.x * sa.x) + Math.Abs(b.size.x * sb.x)) / 2f
-                && Math.Abs(ay - by) <= (Math.Abs(a.size.y * sa.y) + Math.Abs(b.size.y * sb.y)) / 2f;
+            return Math.Abs(ca.x - cb.x) <= (Math.Abs(a.size.x * sa.x) + Math.Abs(b.size.x * sb.x)) / 2f
+                && Math.Abs(ca.y - cb.y) <= (Math.Abs(a.size.y * sa.y) + Math.Abs(b.size.y * sb.y)) / 2f;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace UnityEngine
         public static int height { get { return 1920; } }
     }
 
-    public enum KeyCode { None, Escape }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
