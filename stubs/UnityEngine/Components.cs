@@ -37,7 +37,7 @@ namespace UnityEngine
 
         public static Camera main
         {
-            get { return Engine.objects.Where(g => g && !g.IsAsset && g.activeInHierarchy && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
+            get { return Engine.Live().Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
         }
 
         float Tan { get { return (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f); } }

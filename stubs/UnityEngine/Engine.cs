@@ -26,6 +26,10 @@ namespace UnityEngine
         internal static bool loading;
         internal static int pendingScene = -1, activeScene, frame;
 
+        // The active objects of the loaded scenes: what Find, physics and the frame loop see.
+        internal static GameObject[] Live() { return objects.Where(g => g && !g.IsAsset && g.activeInHierarchy).ToArray(); }
+        internal static T[] Live<T>() { return Live().SelectMany(g => g.components.OfType<T>()).ToArray(); }
+
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
 
         internal static MethodInfo FindMethod(Type type, string name)
@@ -70,13 +74,16 @@ namespace UnityEngine
 
         internal static void Deactivated(GameObject go)
         {
-            foreach (MonoBehaviour behaviour in go.components.OfType<MonoBehaviour>().ToArray())
-            {
-                foreach (Coroutine c in coroutines) if (c.owner == (object)behaviour) c.done = true;
-                if (behaviour.enabledCalled) { behaviour.enabledCalled = false; Call(behaviour, "OnDisable"); }
-            }
+            foreach (MonoBehaviour behaviour in go.components.OfType<MonoBehaviour>().ToArray()) Disable(behaviour);
             foreach (Transform child in go.transform.children.ToArray())
                 if (child.gameObject.activeSelfValue) Deactivated(child.gameObject);
+        }
+
+        // A disabled behaviour's coroutines stop, and it is told once.
+        static void Disable(MonoBehaviour behaviour)
+        {
+            foreach (Coroutine c in coroutines) if (c.owner == (object)behaviour) c.done = true;
+            if (behaviour.enabledCalled) { behaviour.enabledCalled = false; Call(behaviour, "OnDisable"); }
         }
 
         internal static void DestroyNow(Object obj)
@@ -92,8 +99,7 @@ namespace UnityEngine
             {
                 if (component is MonoBehaviour behaviour)
                 {
-                    foreach (Coroutine c in coroutines) if (c.owner == (object)behaviour) c.done = true;
-                    if (behaviour.enabledCalled) { behaviour.enabledCalled = false; Call(behaviour, "OnDisable"); }
+                    Disable(behaviour);
                     if (behaviour.awoken) Call(behaviour, "OnDestroy");
                     behaviours.Remove(behaviour);
                 }
@@ -211,7 +217,7 @@ namespace UnityEngine
                 if (!c.done && c.resumeFrame <= frame && (c.realtime ? Time.realtimeSinceStartup : Time.time) >= c.waitUntil) Step(c);
             coroutines.RemoveAll(c => c.done || !c.owner);
 
-            foreach (Animator animator in objects.ToArray().Where(g => g && !g.IsAsset && g.activeInHierarchy).SelectMany(g => g.components.OfType<Animator>()).ToArray())
+            foreach (Animator animator in Live<Animator>())
                 try { animator.Tick(Time.deltaTime); }
                 catch (Exception e) { Debug.LogError(e.GetType().Name + " in animator of " + animator.name + ": " + e.Message + "\n" + e.StackTrace); }
 

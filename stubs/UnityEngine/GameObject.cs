@@ -83,12 +83,12 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            return Engine.objects.FirstOrDefault(g => g && !g.IsAsset && g.activeInHierarchy && g.name == name);
+            return Engine.Live().FirstOrDefault(g => g.name == name);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)
         {
-            return Engine.objects.FirstOrDefault(g => g && !g.IsAsset && g.activeInHierarchy && g.tag == tag);
+            return Engine.Live().FirstOrDefault(g => g.tag == tag);
         }
     }
 

@@ -51,13 +51,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (GameObject go in Engine.objects.ToArray())
-            {
-                if (!go || go.IsAsset || !go.activeInHierarchy) continue;
-                if (go is T g) return g;
-                foreach (Component c in go.components) if (c is T t && c) return t;
-            }
-            return null;
+            return Engine.Live().OfType<T>().Concat(Engine.Live<T>()).FirstOrDefault();
         }
     }
 

@@ -87,11 +87,6 @@ namespace UnityEngine
         static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         static readonly HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
 
-        static IEnumerable<T> Live<T>() where T : Component
-        {
-            return Engine.objects.ToArray().Where(g => g && !g.IsAsset && g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
-        }
-
         static bool Usable(BoxCollider c) { return c && c.enabled && c.gameObject.activeInHierarchy; }
 
         internal static void Reset() { touching.Clear(); }
@@ -102,7 +97,7 @@ namespace UnityEngine
         {
             hitInfo = default(RaycastHit);
             float nearest = float.PositiveInfinity;
-            foreach (BoxCollider box in Live<BoxCollider>())
+            foreach (BoxCollider box in Engine.Live<BoxCollider>())
             {
                 if (!box.enabled) continue;
                 box.Bounds(out Vector3 min, out Vector3 max);
@@ -149,8 +144,8 @@ namespace UnityEngine
         // One physics step: bodies move in short steps, agents walk, and 2D triggers report overlaps.
         internal static void Simulate(float dt)
         {
-            BoxCollider[] boxes = Live<BoxCollider>().ToArray();
-            foreach (Rigidbody body in Live<Rigidbody>())
+            BoxCollider[] boxes = Engine.Live<BoxCollider>();
+            foreach (Rigidbody body in Engine.Live<Rigidbody>())
             {
                 if (!body || !body.gameObject.activeInHierarchy) continue;
                 if (body.useGravity) body.velocity += gravity * dt;
@@ -164,9 +159,9 @@ namespace UnityEngine
             }
             touching.RemoveWhere(p => !Usable(p.Item1) || !Usable(p.Item2) || !Overlap(p.Item1, p.Item2, out _));
 
-            foreach (NavMeshAgent agent in Live<NavMeshAgent>()) agent.Walk(dt);
+            foreach (NavMeshAgent agent in Engine.Live<NavMeshAgent>()) agent.Walk(dt);
 
-            Collider2D[] boxes2D = Live<BoxCollider2D>().Where(c => c.enabled).ToArray();
+            Collider2D[] boxes2D = Engine.Live<BoxCollider2D>().Where(c => c.enabled).ToArray();
             for (int i = 0; i < boxes2D.Length; i++)
                 for (int j = i + 1; j < boxes2D.Length; j++)
                 {
