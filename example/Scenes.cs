@@ -29,14 +29,13 @@ public static class Scenes
     public class MenuScene
     {
         public ZUIManager Zui;
-        public Menu MainMenu, LevelMenu, PlayerMenu, SpinMenu, SaleMenu, SettingsMenu, GoldenPunchMenu;
+        public Menu MainMenu, LevelMenu, PlayerMenu, SpinMenu, SaleMenu, SettingsMenu;
         public MainMenuListener Main;
         public LevelSelectionListener LevelSelection;
         public PlayerSelectionListener PlayerSelection;
         public SpinMenuListener Spin;
         public SaleMenuManager Sale;
         public SettingListener Settings;
-        public GoldenPunchMenuListener GoldenPunchShop;
         public HeaderMenuListener Header;
         public PopUpMenuListener Popup;
         public MainMenuCameraManager Camera;
@@ -63,7 +62,7 @@ public static class Scenes
         public HurdleManager Hurdles;
         public WindowsManager Windows;
         public GameObject Sign, Lightning;
-        public Button AttackButton, GoldenPunchButton, NextButton, CollectButton, DoubleButton, HomeButton;
+        public Button AttackButton, GoldenPunchButton, PunchPlusButton, NextButton, CollectButton, DoubleButton, HomeButton;
     }
 
     public static void Register()
@@ -323,7 +322,6 @@ public static class Scenes
         m.SpinMenu = MakeMenu(canvas, "Spin");
         m.SaleMenu = MakeMenu(canvas, "Sale");
         m.SettingsMenu = MakeMenu(canvas, "Settings");
-        m.GoldenPunchMenu = MakeMenu(canvas, "GoldenPunchShop");
         m.Zui.CurActiveMenu = m.MainMenu;
         foreach (Menu sub in new[] { m.LevelMenu, m.PlayerMenu, m.SpinMenu, m.SaleMenu, m.SettingsMenu }) sub.PreviousMenu = m.MainMenu;
         ZUIManager zui = m.Zui;
@@ -352,13 +350,10 @@ public static class Scenes
         Button(main, "Sale", () => zui.OpenMenu(m.SaleMenu));
         Button(main, "Settings", () => zui.OpenMenu(m.SettingsMenu));
         Button(main, "MoreGames", ml.MoreGames);
-        // What the editor's "Generate MainMenu Players" left in the scene file.
+        // What the editor's "Generate MainMenu Players" left in the scene file: the players, and
+        // not the unserialized scenePlayer.
         ml.InstantiatePlayer();
-
-        // Golden punch shop, opened from the header's plus button over the current menu.
-        GoldenPunchMenuListener gp = m.GoldenPunchShop = GoldenPunchShop(m.GoldenPunchMenu, m.Header);
-        punchPlus.GetComponent<Button>().onClick.AddListener(gp.AssignCurrentPrev);
-        punchPlus.GetComponent<Button>().onClick.AddListener(() => zui.OpenMenu(m.GoldenPunchMenu));
+        Set(ml, "scenePlayer", null);
 
         BuildLevelSelection(m);
         BuildPlayerSelection(m, playerCamera);
@@ -446,6 +441,7 @@ public static class Scenes
         GameObject go = m.PlayerMenu.gameObject;
         PlayerSelectionListener ps = m.PlayerSelection = Add<PlayerSelectionListener>(go);
         ps.canvasDimension = PlayerSelectionListener.CanvasDimension.Three_D;
+        ps.players = new GameObject[0];
         ps.playersContainer = Make("SelectionPlayers", null, 20f, 0f, 0f);
         ps.playerSelectionCamera = Add<Camera>(Make("SelectionCamera", null, 20f, 1f, -3f));
         ps.imageToDisplayPlayers = Add<RawImage>(Make("PlayersImage", go));
@@ -626,9 +622,9 @@ public static class Scenes
         sm.animateCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(3f, 1f));
         Button(saveMe, "WatchVideo", sm.WatchVideo);
 
+        // The golden punch shop, opened from the HUD's plus, where HudManager opens it too.
         GoldenPunchMenuListener shop = l.GoldenPunchShop = GoldenPunchShop(l.GoldenPunchMenu, l.Header);
-        punchPlus.GetComponent<Button>().onClick.AddListener(shop.AssignCurrentPrev);
-        punchPlus.GetComponent<Button>().onClick.AddListener(() => zui.OpenMenu(l.GoldenPunchMenu));
+        l.PunchPlusButton = Button(h.container, "GoldenPunchPlus", shop.AssignCurrentPrev, () => zui.OpenMenu(l.GoldenPunchMenu));
         Button(l.GoldenPunchMenu.gameObject, "Back", zui.Back);
         Add<FPSTest>(Make("FPS", canvas), f => f.txtFps = f.gameObject.AddComponent<Text>());
 

@@ -14,6 +14,7 @@ public class FPSCounter : MonoBehaviour
     // FPS accumulated over the interval
     private float frames; // Frames drawn over the interval
     private float timeleft; // Left time for current interval
+    private static FPSCounter instance; // The one counter kept across scenes
 
     void Start()
     {
@@ -27,6 +28,13 @@ public class FPSCounter : MonoBehaviour
 
         timeleft = updateInterval;
 
+        // A counter from an earlier load is kept already, so this copy goes with its root.
+        if (instance != null)
+        {
+            Destroy(transform.parent.root.gameObject);
+            return;
+        }
+        instance = this;
         // Keeps the whole root object alive across scenes. This needs the object to have a parent.
         DontDestroyOnLoad(transform.parent.root.gameObject);
     }
@@ -36,7 +44,7 @@ public class FPSCounter : MonoBehaviour
         timeleft -= Time.deltaTime;
         // Adds this frame's rate, scaled by timeScale. Frames of 0.02 s at timeScale 1 add 50
         // each. While paused (timeScale 0) the reading drops to 0.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.timeScale / Time.unscaledDeltaTime;
         ++frames;
 
         if (timeleft <= 0)

@@ -24,7 +24,7 @@ public class FPSTest : MonoBehaviour
         timeleft -= Time.deltaTime;
         // Adds the per-frame rate, scaled by timeScale. Thirty frames of 1/60 s add 1800, and 1800
         // / 30 shows 60.00.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.timeScale / Time.unscaledDeltaTime;
         ++frames;
 
         // Interval ended - update GUI text and start new interval

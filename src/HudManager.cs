@@ -423,7 +423,7 @@ public class HudManager : MonoBehaviour
 			}
 		}
 		// Drops the delayed check from the punch and judges now with the new enemy count.
-		CancelInvoke();
+		CancelInvoke("CheckIf_LevelCompleted_Failed");
 		CheckIf_LevelCompleted_Failed();
 	}
 
@@ -486,6 +486,7 @@ public class HudManager : MonoBehaviour
 					// Finishing the tutorial always starts level 1 and leaves tutorial mode.
 					sceneToLoad = GameConstants.levelStartIndex;
 					GameConstants.currentLevel = 1;
+					GameConstants.levelDifficulty = (GameConstants.LevelDifficulty)GameConstants.difficulties_Level[1];
 					LoadScene();
 					GameConstants.gameMode = GameConstants.GAMEMODE.DEFAULT;
 					return;
@@ -501,14 +502,16 @@ public class HudManager : MonoBehaviour
 			sceneToLoad = SceneManager.GetActiveScene().buildIndex + 1;
 			GameConstants.sceneNumber++;
 			GameConstants.currentLevel++;
+			GameConstants.levelDifficulty = (GameConstants.LevelDifficulty)GameConstants.difficulties_Level[GameConstants.currentLevel];
 			break;
 		case GameConstants.LEVELMODE.SURVIVAL:
 		{
 			int theLastUnlockedLevel = GetTheLastUnlockedLevel();
 			// The int form of Random.Range excludes the upper bound, so the +1 makes the last
-			// unlocked level reachable; the loop rerolls to avoid repeating the current level.
+			// unlocked level reachable; the loop rerolls to avoid repeating the current level
+			// while the range holds another one.
 			int num = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
-			while (num == GameConstants.currentLevel)
+			while (num == GameConstants.currentLevel && theLastUnlockedLevel > GameConstants.levelStartIndex)
 			{
 				num = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
 			}
@@ -605,7 +608,7 @@ public class HudManager : MonoBehaviour
 		}
 	}
 
-	private void LevelFailed()
+	public void LevelFailed()
 	{
 		ZUIManager zUIManager = Object.FindObjectOfType<ZUIManager>();
 		if (GameConstants.levelMode == GameConstants.LEVELMODE.SURVIVAL && GameConstants.survivalLevelsCompleted > 0)

@@ -87,16 +87,15 @@ public class LevelCompleteListener : MonoBehaviour
                 num2 = GameConstants.levelEnemies[GameConstants.currentLevel - 1] - 2;
             }
             int num3 = starsCollected + num + num2;
-            // Stars are saved only when this result beats the stored value; the saved value is
-            // clamped again to 1..3.
+            // The result with its bonuses is clamped again to 1..3; it is saved only when it beats
+            // the stored value.
+            starsCollected = Mathf.Clamp(num3, 1, 3);
             if (GameConstants.LoadStars(GameConstants.currentLevel - 1) < num3)
             {
                 level = GameConstants.currentLevel - 1;
-                starsCollected = starsCollected + num + num2;
-                starsCollected = Mathf.Clamp(starsCollected, 1, 3);
                 GameConstants.SaveStars(level, starsCollected);
             }
-            // Coins follow the stars left in the field: 1 star gives 40, 2 give 70, 3 give 100.
+            // Coins follow this result's stars: 1 star gives 40, 2 give 70, 3 give 100.
             coins = 40 + (starsCollected - 1) * 30;
             coinsEarnedText.text = coins.ToString();
         }
@@ -145,7 +144,7 @@ public class LevelCompleteListener : MonoBehaviour
             //NEXT LEVEL
             int theLastUnlockedLevel = HudManager.instance.GetTheLastUnlockedLevel();
             int num = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
-            while (num == GameConstants.currentLevel)
+            while (num == GameConstants.currentLevel && theLastUnlockedLevel > GameConstants.levelStartIndex)
             {
                 num = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
             }

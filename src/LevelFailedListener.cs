@@ -37,9 +37,9 @@ public class LevelFailedListener : MonoBehaviour
             // selectable.
             int levelNumber = UnityEngine.Random.Range(GameConstants.levelStartIndex, lastUnlockedLevel + 1);
 
-            // Rerolls until the level differs from the current one; if the range holds a single
-            // level equal to currentLevel, this never ends.
-            while (levelNumber == GameConstants.currentLevel)
+            // Rerolls until the level differs from the current one, unless the range holds a
+            // single level.
+            while (levelNumber == GameConstants.currentLevel && lastUnlockedLevel > GameConstants.levelStartIndex)
             {
                 levelNumber = UnityEngine.Random.Range(GameConstants.levelStartIndex, lastUnlockedLevel + 1);
             }

@@ -155,6 +155,7 @@ public class LevelSelectionListener : MonoBehaviour
     public void AssignLevel(int currentLvl)
     {
         GameConstants.currentLevel = currentLvl;
+        GameConstants.levelMode = GameConstants.LEVELMODE.DEFAULT;
     }
 
     /// <summary>
@@ -279,9 +280,12 @@ public class LevelSelectionListener : MonoBehaviour
 
     public void ClearLevelPlayerPrefs()
     {
-        // Deletes only the key that exactly matches levelString, not the per-level keys that have
-        // an index appended.
-        PlayerPrefs.DeleteKey(GameConstants.levelString);
+        // Deletes each level button's unlock and stars keys.
+        for (int i = 0; i < levels.Length; i++)
+        {
+            PlayerPrefs.DeleteKey(GameConstants.levelString + i);
+            PlayerPrefs.DeleteKey(GameConstants.levelStars + i);
+        }
         PlayerPrefs.Save();
     }
 
@@ -302,10 +306,7 @@ public class LevelSelectionListener : MonoBehaviour
                 // and reported under different parameter names.
                 if (level > 14 && level > GameConstants.MaximumLevelPlayed)
                 {
-                    // The saved value goes up by one, while the field in memory is set to level,
-                    // so the two can differ.
-                    GameConstants.MaximumLevelPlayed++;
-                    GameConstants.saveMaximumLevelPlayed(GameConstants.MaximumLevelPlayed);
+                    GameConstants.saveMaximumLevelPlayed(level);
                     GameConstants.MaximumLevelPlayed = level;
                     Analytics.CustomEvent("LevelNumber", new Dictionary<string, object>
                           {
@@ -314,8 +315,7 @@ public class LevelSelectionListener : MonoBehaviour
                 }
                 else if (level > GameConstants.initialMaximumLevelPlayed)
                 {
-                    GameConstants.initialMaximumLevelPlayed++;
-                    GameConstants.saveinitialMaximumLevelPlayed(GameConstants.initialMaximumLevelPlayed);
+                    GameConstants.saveinitialMaximumLevelPlayed(level);
                     GameConstants.initialMaximumLevelPlayed = level;
                     Analytics.CustomEvent("LevelNumber", new Dictionary<string, object>
                           {
@@ -326,8 +326,7 @@ public class LevelSelectionListener : MonoBehaviour
             case GameConstants.LEVELMODE.SURVIVAL:
                 if (level > 14 && level > GameConstants.MaximumSurvivalLevelPlayed)
                 {
-                    GameConstants.MaximumSurvivalLevelPlayed++;
-                    GameConstants.saveMaximumSurvivalLevelPlayed(GameConstants.MaximumSurvivalLevelPlayed);
+                    GameConstants.saveMaximumSurvivalLevelPlayed(level);
                     GameConstants.MaximumSurvivalLevelPlayed = level;
                     Analytics.CustomEvent("SurvivalLevel", new Dictionary<string, object>
                           {
@@ -336,8 +335,7 @@ public class LevelSelectionListener : MonoBehaviour
                 }
                 else if (level > GameConstants.initialMaximumSurvivalLevelPlayed)
                 {
-                    GameConstants.initialMaximumSurvivalLevelPlayed++;
-                    GameConstants.saveinitialMaximumSurvivalLevelPlayed(GameConstants.initialMaximumSurvivalLevelPlayed);
+                    GameConstants.saveinitialMaximumSurvivalLevelPlayed(level);
                     GameConstants.initialMaximumSurvivalLevelPlayed = level;
                     Analytics.CustomEvent("SurvivalLevel", new Dictionary<string, object>
                           {

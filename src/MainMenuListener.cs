@@ -137,9 +137,8 @@ public class MainMenuListener : MonoBehaviour
             // DateTime.Now is local time, so the countdown shifts if the device clock or time zone
             // changes.
             spinRemainingTime = spinNextTime.Subtract(DateTime.Now);
-            // Only hours, minutes and seconds are checked, not Days. A gap of 1 day 0:00:00
-            // therefore counts as ended.
-            if (spinRemainingTime.Hours <= 0 && spinRemainingTime.Minutes <= 0 && spinRemainingTime.Seconds <= 0)
+            // Days are checked too, so a gap of 1 day 0:00:00 still counts down.
+            if (spinRemainingTime.Days <= 0 && spinRemainingTime.Hours <= 0 && spinRemainingTime.Minutes <= 0 && spinRemainingTime.Seconds <= 0)
             {
                 spinTimerText.text = string.Format("{0:00}:{1:00}:{2:00}", 0, 0, 0);
                 // Calling OnEnable again adds the spin and flips the buttons in the same frame.
@@ -149,7 +148,7 @@ public class MainMenuListener : MonoBehaviour
                 OnEnable();
                 return;
             }
-            spinTimerText.text = string.Format("{0:00}:{1:00}:{2:00}", spinRemainingTime.Hours, spinRemainingTime.Minutes, spinRemainingTime.Seconds);
+            spinTimerText.text = string.Format("{0:00}:{1:00}:{2:00}", (int)spinRemainingTime.TotalHours, spinRemainingTime.Minutes, spinRemainingTime.Seconds);
         }
     }
     public void OnShow()
@@ -321,8 +320,8 @@ public class MainMenuListener : MonoBehaviour
         // Random.Range with ints excludes the max, so +1 keeps the last unlocked level in the
         // pool.
         int level = UnityEngine.Random.Range(GameConstants.levelStartIndex, lastUnlockedLevel + 1);
-        // If only one level can be picked and it equals currentLevel, this loop never ends.
-        while (level == GameConstants.currentLevel)
+        // If only one level can be picked, it is kept even when it equals currentLevel.
+        while (level == GameConstants.currentLevel && lastUnlockedLevel > GameConstants.levelStartIndex)
         {
             level = UnityEngine.Random.Range(GameConstants.levelStartIndex, lastUnlockedLevel + 1);
         }

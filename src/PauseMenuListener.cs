@@ -55,6 +55,7 @@ public class PauseMenuListener : MonoBehaviour
     public void Settings()
     {
         GameConstants.UnPause();
+        AudioManager.instance.StopAllSounds();
         SceneManager.LoadScene(0);
     }
 

@@ -289,7 +289,7 @@ public class PlayerAttackController : MonoBehaviour
         // Stops a pending ResetWeapon from an earlier throw so it cannot pull a weapon back during
         // this attack.
         CancelInvoke();
-        HudManager.instance.CancelInvoke();
+        HudManager.instance.CancelInvoke("CheckIf_LevelCompleted_Failed");
         if (weapon.GetComponent<WeaponController>().isReleased)
         {
             GetWeaponFromPool();

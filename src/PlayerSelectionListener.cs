@@ -161,6 +161,7 @@ public class PlayerSelectionListener : MonoBehaviour
 
     private void OnEnable()
     {
+        SelectedPlayer = GameConstants.GetSelectedPlayer();
         switch (canvasDimension)
         {
             case CanvasDimension.Three_D:
@@ -174,15 +175,17 @@ public class PlayerSelectionListener : MonoBehaviour
         }
 
         packNumber = 0;
-        SelectedPlayer = GameConstants.GetSelectedPlayer();
         MoveSelectionSprite();
     }
 
     //Instantiate players for 2D Canvas
     void InstantiatePlayers()
     {
-        // Every enable instantiates new players and shadows, and the earlier ones are never
-        // destroyed.
+        // Every enable instantiates new players and shadows, and the earlier ones are destroyed.
+        for (int i = 0; i < players.Length; i++)
+        {
+            Destroy(players[i]);
+        }
         players = new GameObject[PrefabsContainer.instance.Players.Length];
         positions = new float[players.Length];
 
@@ -200,12 +203,13 @@ public class PlayerSelectionListener : MonoBehaviour
             {
                 case SelectionProcess.MoveCamera:
                     players[i].transform.localPosition = Vector3.right * pos;
+                    // The camera goes to the saved player.
+                    if (i == SelectedPlayer) MovePlayer();
                     break;
                 case SelectionProcess.EnableDisable:
                     players[i].transform.localPosition = Vector3.zero;
-                    players[i].gameObject.SetActive(false);
-                    // Only player 0 stays visible, whatever player was selected before.
-                    players[0].gameObject.SetActive(true);
+                    // Only the saved player stays visible.
+                    players[i].gameObject.SetActive(i == SelectedPlayer);
                     break;
             }
 
@@ -339,6 +343,7 @@ public class PlayerSelectionListener : MonoBehaviour
         else
         {
             Buy();
+            CheckIfIsLocked();
         }
     }
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Forwards popup button presses as EventManager events. OK also closes the popup, Cancel does not.
+/// Forwards popup button presses as EventManager events. OK and Cancel also close the popup.
 /// </summary>
 public class PopUpMenuListener : MonoBehaviour
 {
@@ -31,6 +31,9 @@ public class PopUpMenuListener : MonoBehaviour
 
     public void CancelButton()
     {
+        ZUIManager zui = FindObjectOfType<ZUIManager>();
+        zui.ClosePopup();
+
         EventManager.TriggerEvent(EventManager.instance.Popup_Cancel);
     }
 }

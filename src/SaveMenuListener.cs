@@ -36,8 +36,7 @@ public class SaveMenuListener : MonoBehaviour
             // of this screen.
             if (fillArea.fillAmount == 1f && !openedAnotherMenu)
             {
-                ZUIManager zui = FindObjectOfType<ZUIManager>();
-                zui.OpenMenu(HudManager.instance.levelFailedMenu);
+                HudManager.instance.LevelFailed();
                 openedAnotherMenu = true; ;
             }
         }
@@ -85,8 +84,7 @@ public class SaveMenuListener : MonoBehaviour
 
     void StopListeningAds()
     {
-        ZUIManager zui = FindObjectOfType<ZUIManager>();
-        zui.OpenMenu(HudManager.instance.levelFailedMenu);
+        HudManager.instance.LevelFailed();
         EventManager.StopListening(EventManager.instance.OnRewardedAd_Completed, OnVideoCompleted);
         EventManager.StopListening(EventManager.instance.OnRewardedAd_NoVideo, OnVideoCancelled);
     }

@@ -134,7 +134,7 @@ public class SettingListener : MonoBehaviour
     {
 
         ZUIManager uiMngr = FindObjectOfType<ZUIManager>();
-        // Both listeners are added on every call, so opening the popup again adds them again.
+        // Both listeners are added on every call; OK or Cancel removes both again.
         uiMngr.OpenPopup("PopUp", string.Empty, "Rate us", true);
         EventManager.StartListening(EventManager.instance.Popup_OKButton, OpenRateUS);
         EventManager.StartListening(EventManager.instance.Popup_Cancel, StopListening);
@@ -144,15 +144,15 @@ public class SettingListener : MonoBehaviour
     private void OpenRateUS()
     {
         Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.app");
+        StopListening();
     }
 
     /// <summary>
-    /// Removes OpenRateUS from both events; the StopListening handler itself stays registered on
-    /// the cancel event.
+    /// Removes both Rate us listeners, so the popup's next use opens nothing.
     /// </summary>
     private void StopListening()
     {
-        EventManager.StopListening(EventManager.instance.Popup_Cancel, OpenRateUS);
+        EventManager.StopListening(EventManager.instance.Popup_Cancel, StopListening);
         EventManager.StopListening(EventManager.instance.Popup_OKButton, OpenRateUS);
     }
 

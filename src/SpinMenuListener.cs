@@ -204,11 +204,11 @@ public class SpinMenuListener : MonoBehaviour
 
             spinNextTime = System.DateTime.Parse(spin_T);
 
-            // Only hours, minutes and seconds are tested, so a remaining time of whole days with
-            // zero h/m/s counts as expired.
+            // Days are tested too, so a remaining time of whole days with zero h/m/s still counts
+            // down.
             spinRemainingTime = spinNextTime.Subtract(System.DateTime.Now);
             
-            if (spinRemainingTime.Hours <= 0 && spinRemainingTime.Minutes <= 0 && spinRemainingTime.Seconds <= 0)
+            if (spinRemainingTime.Days <= 0 && spinRemainingTime.Hours <= 0 && spinRemainingTime.Minutes <= 0 && spinRemainingTime.Seconds <= 0)
             {
                 spinTimerText.text = string.Format("{0:00}:{1:00}:{2:00}", 0, 0, 0);
 
@@ -220,7 +220,7 @@ public class SpinMenuListener : MonoBehaviour
             }
             else
             {
-                spinTimerText.text = string.Format("{0:00}:{1:00}:{2:00}", spinRemainingTime.Hours, spinRemainingTime.Minutes, spinRemainingTime.Seconds);
+                spinTimerText.text = string.Format("{0:00}:{1:00}:{2:00}", (int)spinRemainingTime.TotalHours, spinRemainingTime.Minutes, spinRemainingTime.Seconds);
             }
 
         }

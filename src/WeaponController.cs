@@ -180,6 +180,7 @@ public class WeaponController : MonoBehaviour
 		if (transform.tag == "Weapon/Golden")
 		{
             EventManager.StopListening(EventManager.instance.splitGoldenPunch, SplitIntoTwoMore);
+			GameConstants.isGoldenPunchReleased = false;
 		}
 
 		isReleased = false;

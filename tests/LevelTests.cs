@@ -157,6 +157,7 @@ public class LevelTests : GameTest
         StandIn.Run(1.5f);
         Assert.Equal(2, ActiveScene);
         Assert.Equal(2, GameConstants.currentLevel);
+        Assert.Equal(GameConstants.punchesByMode[GameConstants.difficulties_Level[2]], Scenes.Level.Hud.totalPunches);
     }
 
     // Job 21: lose with more than one enemy left.
@@ -251,10 +252,12 @@ public class LevelTests : GameTest
         AssertStarsAndCoins(Complete(3, 0), 3, 3, 100);
         // Level 1 again with all 4 punches left: 5 clamped to 3, beats the stored 2.
         AssertStarsAndCoins(Complete(1, 4), 1, 3, 100);
-        // Level 1 again with no punch left: 2 is worse than the stored 3, which stays.
+        // Level 1 again with no punch left: 2 is worse than the stored 3, which stays; the coins
+        // are still those of 2 stars.
         Scenes.LevelScene l = Complete(1, 0);
         Assert.Equal(3, GameConstants.LoadStars(0));
         Assert.Equal(3, l.Stars.starObjects.Count(s => s.activeSelf));
+        Assert.Equal("70", l.Complete.coinsEarnedText.text);
     }
 
     // Level 13 (two enemies, three punches): one enemy shot, the other punches thrown at the lightning.
@@ -304,6 +307,17 @@ public class LevelTests : GameTest
         Assert.Equal(1f, l.SaveMe.fillArea.fillAmount);
         Assert.True(l.FailedMenu.gameObject.activeSelf);
         Assert.False(l.SaveMeMenu.gameObject.activeSelf);
+
+        // In a survival run with levels cleared, a skipped video leads to the run's reward.
+        GameConstants.levelMode = GameConstants.LEVELMODE.SURVIVAL;
+        GameConstants.survivalLevelsCompleted = 2;
+        l = LoseWithOneEnemyLeft();
+        StandIn.Run(2f);
+        StandIn.AdResult = UnityEngine.Advertisements.ShowResult.Skipped;
+        Click(l.SaveMeMenu, "WatchVideo");
+        StandIn.Frame();
+        Assert.True(l.CompleteMenu.gameObject.activeSelf);
+        Assert.Equal("2", l.Complete.levelsCompletedText.text);
     }
 
     // A punch placed just short of the target and thrown at it.

@@ -17,10 +17,11 @@ public class MenuExtrasTests : GameTest
 
     static double HoursUntil(string stored) { return (DateTime.Parse(stored) - DateTime.Now).TotalHours; }
 
-    // An hh:mm:ss text within two seconds of the time left.
+    // An hours:mm:ss text within two seconds of the time left.
     static void AssertCountdown(TimeSpan left, string text)
     {
-        TimeSpan shown = TimeSpan.ParseExact(text, @"hh\:mm\:ss", CultureInfo.InvariantCulture);
+        int[] parts = text.Split(':').Select(int.Parse).ToArray();
+        TimeSpan shown = new TimeSpan(parts[0], parts[1], parts[2]);
         Assert.InRange((left - shown).TotalSeconds, -2.0, 2.0);
     }
 
@@ -35,16 +36,22 @@ public class MenuExtrasTests : GameTest
     public void TwoDPlayerSelectionMovesTheCameraOrSwapsPlayersAndOkSelectsOrBuys()
     {
         GameConstants.UnlockItem(GameConstants.playerString + 2);
+        GameConstants.SetSelectedPlayer(2);
 
-        // Enable/disable: one player shown at a time.
+        // Enable/disable: the saved player shown, one at a time; reopening replaces the players.
         LoadScene(0);
         PlayerSelectionListener ps = M.PlayerSelection;
         ps.canvasDimension = PlayerSelectionListener.CanvasDimension.Two_D;
         ps.selectionProcess = PlayerSelectionListener.SelectionProcess.EnableDisable;
         M.Zui.OpenMenu(M.PlayerMenu);
-        Assert.Equal(new[] { true, false, false }, ps.players.Select(p => p.activeSelf));
+        Assert.Equal(new[] { false, false, true }, ps.players.Select(p => p.activeSelf));
         ps.NextPlayer();
-        Assert.Equal(new[] { false, true, false }, ps.players.Select(p => p.activeSelf));
+        Assert.Equal(new[] { true, false, false }, ps.players.Select(p => p.activeSelf));
+        M.Zui.Back();
+        M.Zui.OpenMenu(M.PlayerMenu);
+        StandIn.Frame();
+        // The players and the camera target.
+        Assert.Equal(ps.players.Length + 1, ps.playersContainer.transform.childCount);
 
         // Camera move: the camera glides between players standing in a row.
         LoadScene(0);
@@ -56,19 +63,25 @@ public class MenuExtrasTests : GameTest
         Assert.All(ps.players, p => Assert.Equal("Menu_AnimController", p.GetComponent<Animator>().runtimeAnimatorController.name));
         Transform camera = ps.playerSelectionCamera.transform;
         Vector3 start = camera.position;
+        StandIn.Run(2f);
+        Assert.InRange(Vector3.Distance(camera.position, new Vector3(ps.players[2].transform.position.x, start.y, start.z)), 0f, 0.02f);
 
-        // Next: the camera glides in front of player 1, which is locked; OK tries to buy it.
-        ps.NextPlayer();
+        // Previous: the camera glides in front of player 1, which is locked; OK tries to buy it.
+        ps.PreviousPlayer();
         StandIn.Run(2f);
         Assert.InRange(Vector3.Distance(camera.position, new Vector3(ps.players[1].transform.position.x, start.y, start.z)), 0f, 0.02f);
         Assert.True(ps.onLockedObjects.activeSelf);
         Assert.Same(ps.lockedSprite, ps.buyButton.sprite);
         ps.OKButton();
         Assert.Equal("You dont have enough coins", M.Zui.CurActivePopup.info.text);
+        // With the coins, OK buys it and shows it owned.
+        M.Popup.OkButton();
+        GameConstants.SetCoins(GameConstants.playerPrice[1], false);
+        ps.OKButton();
+        Assert.True(ps.onUnlockedObjects.activeSelf && !ps.onLockedObjects.activeSelf);
 
-        // Previous from player 0 wraps to the owned player 2; OK selects it and goes back.
-        ps.PreviousPlayer();
-        ps.PreviousPlayer();
+        // Next goes on to the owned player 2; OK selects it and goes back.
+        ps.NextPlayer();
         StandIn.Run(2f);
         Assert.InRange(Vector3.Distance(camera.position, new Vector3(ps.players[2].transform.position.x, start.y, start.z)), 0f, 0.02f);
         Assert.True(ps.onUnlockedObjects.activeSelf);
@@ -221,17 +234,24 @@ public class MenuExtrasTests : GameTest
         Assert.True(popup.activeSelf);
         Assert.True(M.Popup.rateUsComponents.activeSelf);
 
-        // Cancel tells the rate-us listener to stop, so OK then only closes.
+        // Cancel closes it, and Rate us stops listening.
         M.Popup.CancelButton();
-        M.Popup.OkButton();
         Assert.False(popup.activeSelf);
         Assert.DoesNotContain("[Application.OpenURL]", Printed);
 
-        // A plain alert hides the rate-us parts.
+        // Rate us again: OK opens the address once, and nothing stays listening after it.
+        M.Settings.RateUs();
+        M.Popup.OkButton();
+        Func<int> opened = () => Printed.Split('\n').Count(l => l.StartsWith("[Application.OpenURL]"));
+        Assert.Equal(1, opened());
+
+        // A plain alert hides the rate-us parts, and its OK opens nothing.
         M.Zui.OpenMenu(M.LevelMenu);
         M.LevelSelection.PlaySurvivalMode();
         Assert.True(popup.activeSelf);
         Assert.False(M.Popup.rateUsComponents.activeSelf);
+        M.Popup.OkButton();
+        Assert.Equal(1, opened());
     }
 
     [Fact]
@@ -254,12 +274,18 @@ public class MenuExtrasTests : GameTest
         Assert.False(street.mute);
         Assert.True(Source("RotatingPunch").isPlaying);
 
-        // Home: the level's sounds stop and the menu music takes over.
+        // Home: the level's sounds stop and the menu music takes over; Settings stops them too.
         Click(level.Hud.pauseButton);
         level.Pause.Home();
         StandIn.Run(2f);
         Assert.Equal(0, ActiveScene);
         Assert.True(Source("MainMenu").isPlaying);
+        Assert.False(Source("Gameplay").isPlaying || Source("Traffic").isPlaying);
+        level = OpenLevel(1);
+        Click(level.Hud.pauseButton);
+        level.Pause.Settings();
+        StandIn.Run(1f);
+        Assert.Equal(0, ActiveScene);
         Assert.False(Source("Gameplay").isPlaying || Source("Traffic").isPlaying);
 
         // Sound off in the settings: the level's sounds stay silent, its music still plays.
@@ -303,6 +329,15 @@ public class MenuExtrasTests : GameTest
         Assert.True(spin.bonusSpinButton.activeSelf);
         Assert.False(spin.spinButton.activeSelf);
         AssertCountdown(left, spin.spinTimerText.text);
+
+        // A day or more away, the days count: no spin yet, the hours go past 23.
+        left = new TimeSpan(1, 0, 5, 7);
+        GameConstants.SaveSpintime(DateTime.Now + left);
+        StandIn.Frame();
+        AssertCountdown(left, spin.spinTimerText.text);
+        GameConstants.SaveSpintime(DateTime.Now.AddDays(1).AddSeconds(1));
+        StandIn.Frame();
+        Assert.Equal(0, GameConstants.GetSpins());
 
         // The refill time passes: zeros, one spin, the spin button back.
         GameConstants.SaveSpintime(DateTime.Now.AddSeconds(-5));
@@ -352,14 +387,10 @@ public class MenuExtrasTests : GameTest
         M.Zui.OpenMenu(M.SettingsMenu);
         M.Settings.RemoveAds();
         M.Settings.RestorePurchases();
-        Click(M.Spin.punchPlusButton);
-        M.GoldenPunchShop.BuyGoldenPunch();
         StandIn.Run(2f);
 
         Assert.Contains("[store]", Printed);
         Assert.False(GameConstants.isItemUnlocked(AdConstants.noAdsString));
-        Assert.Equal(punches, GameConstants.GetGoldenPunches());
-        Assert.Equal(punches.ToString(), M.Header.goldenPunchesTxt.text);
         M.Settings.MoreGames();
         Assert.Contains("[ads] video " + AdConstants.videoPlacement, Printed);
     }
@@ -367,16 +398,23 @@ public class MenuExtrasTests : GameTest
     [Fact]
     public void PaidStoreGrantsThePunchesAndNoAds()
     {
-        LoadScene(0);
+        // The shop opens from the HUD's plus, pausing the level; Back resumes it.
+        Scenes.LevelScene l = OpenLevel(1);
         StandIn.StorePays = true;
         int punches = GameConstants.GetGoldenPunches();
-        Click(M.Spin.punchPlusButton);
-        M.GoldenPunchShop.BuyGoldenPunch();
-        int bought = punches + M.GoldenPunchShop.punchesToGet;
+        Click(l.PunchPlusButton.gameObject);
+        Assert.Same(l.GoldenPunchMenu, l.Zui.CurActiveMenu);
+        Assert.Equal(0f, Time.timeScale);
+        l.GoldenPunchShop.BuyGoldenPunch();
+        int bought = punches + l.GoldenPunchShop.punchesToGet;
         Assert.Equal(bought, GameConstants.GetGoldenPunches());
-        Assert.Equal(bought.ToString(), M.Header.goldenPunchesTxt.text);
-        Assert.True(M.Header.GetComponent<CoinCollectFx>().punchFX.activeSelf);
+        Assert.Equal(bought.ToString(), l.Header.goldenPunchesTxt.text);
+        Assert.True(l.Header.GetComponent<CoinCollectFx>().punchFX.activeSelf);
+        l.Zui.Back();
+        Assert.Same(l.HudMenu, l.Zui.CurActiveMenu);
+        Assert.Equal(1f, Time.timeScale);
 
+        LoadScene(0);
         M.Zui.OpenMenu(M.SettingsMenu);
         M.Settings.RemoveAds();
         Assert.True(GameConstants.isItemUnlocked(AdConstants.noAdsString));

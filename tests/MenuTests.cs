@@ -52,7 +52,7 @@ public class MenuTests : GameTest
     {
         LoadScene(0);
         GameConstants.SetSpin(0);
-        GameConstants.SaveSpintime(DateTime.Now.AddHours(2));
+        GameConstants.SaveSpintime(DateTime.Now.AddHours(26));
         GameConstants.SetSelectedPlayer(2);
         LoadScene(0);
         MainMenuListener main = Scenes.Menu.Main;
@@ -60,9 +60,16 @@ public class MenuTests : GameTest
         Assert.Equal(new[] { false, false, true }, main.menuPlayers.Select(p => p.activeSelf));
         Assert.True(main.spinLockedButton.activeSelf);
         Assert.False(main.spinUnlockedButton.activeSelf);
-        TimeSpan left = TimeSpan.ParseExact(main.spinTimerText.text, "hh\\:mm\\:ss", null);
-        Assert.InRange(left, TimeSpan.FromHours(2) - TimeSpan.FromMinutes(1), TimeSpan.FromHours(2));
+        // A day and more left counts in whole hours.
+        Assert.StartsWith("25:59:", main.spinTimerText.text);
         Assert.True(AudioManager.instance.mySounds.First(s => s.soundName == "MainMenu").source[0].isPlaying);
+
+        // The chosen player is still there after the main menu hides and shows again.
+        Scenes.Menu.Zui.OpenMenu(Scenes.Menu.SettingsMenu);
+        StandIn.Run(1f);
+        Scenes.Menu.Zui.Back();
+        StandIn.Run(1f);
+        Assert.True(main.menuPlayers[2] && main.menuPlayers[2].activeSelf);
 
         // Back from a level screen that asked for the level selection.
         GameConstants.selectedMenu = GameConstants.MENU.LEVELMENU;
@@ -70,6 +77,11 @@ public class MenuTests : GameTest
         Assert.Same(Scenes.Menu.LevelMenu, Scenes.Menu.Zui.CurActiveMenu);
         Assert.True(Scenes.Menu.LevelMenu.gameObject.activeSelf);
         Assert.Equal(GameConstants.MENU.MAINMENU, GameConstants.selectedMenu);
+
+        // A day and under a second away is not yet passed.
+        GameConstants.SaveSpintime(DateTime.Now.AddDays(1).AddSeconds(1));
+        LoadScene(0);
+        Assert.Equal(0, GameConstants.GetSpins());
 
         // Once the spin time has passed, a spin is added and the spin button unlocks.
         GameConstants.SaveSpintime(DateTime.Now.AddSeconds(-5));
@@ -119,6 +131,35 @@ public class MenuTests : GameTest
         Assert.Equal(3, Scenes.Level.Hud.totalPunches);
         Assert.Equal(Scenes.Level.Enemies.Length.ToString(), Scenes.Level.Hud.txtEnemiesRemaining.text);
         NoErrors();
+    }
+
+    // Rule: with one level unlocked, every survival pick keeps to it; a level button afterwards opens
+    // a normal level.
+    [Fact]
+    public void SurvivalWithOneLevelReplaysItAndALevelButtonThenOpensANormalLevel()
+    {
+        GameConstants.UnlockItem(GameConstants.tutorialString);
+        LoadScene(0);
+        Tap(Scenes.Menu.Main, "Survival");
+        StandIn.Run(2f);
+        Assert.Equal(1, ActiveScene);
+        foreach (Action pick in new Action[] { () => Scenes.Level.Failed.RestartLevel(), () => Scenes.Level.Complete.RestartLevel(), () => Scenes.Level.Hud.NextLevel() })
+        {
+            pick();
+            StandIn.Run(2f);
+            Assert.Equal(1, ActiveScene);
+        }
+        LoadScene(0);
+        Tap(Scenes.Menu.Main, "Survival");
+        StandIn.Run(2f);
+        Assert.Equal(1, ActiveScene);
+
+        LoadScene(0);
+        OpenLevelSelection();
+        TapLevelButton(1);
+        Assert.Equal(GameConstants.LEVELMODE.DEFAULT, GameConstants.levelMode);
+        Assert.Equal(GameConstants.punchesByMode[GameConstants.difficulties_Level[1]], Scenes.Level.Hud.totalPunches);
+        Assert.False(Scenes.Level.Hud.survivalLevelBG.activeSelf);
     }
 
     // Job 5
@@ -208,9 +249,11 @@ public class MenuTests : GameTest
         Assert.Equal(2, ActiveScene);
 
         LoadScene(0);
-        PlayerPrefs.SetInt(GameConstants.levelString, 1);
+        UnlockLevels(20);
+        GameConstants.SaveStars(20, 2);
         Scenes.Menu.LevelSelection.ClearLevelPlayerPrefs();
-        Assert.Equal(-1, PlayerPrefs.GetInt(GameConstants.levelString, -1));
+        Assert.False(GameConstants.isItemUnlocked(GameConstants.levelString + 1) || GameConstants.isItemUnlocked(GameConstants.levelString + 20));
+        Assert.Equal(0, GameConstants.LoadStars(20));
         Scenes.Menu.LevelSelection.ClearAllPlayerPrefs();
         Assert.Equal(0, GameConstants.GetCoins());
         Assert.False(GameConstants.isItemUnlocked(GameConstants.levelString + 0));
@@ -410,20 +453,26 @@ public class MenuTests : GameTest
 
         Open(1);
         Assert.Contains("[analytics] LevelNumber level=1", Printed);
-        int stored = GameConstants.getinitialMaximumLevelPlayed();
-        Assert.True(stored > 0);
+        Assert.Equal(1, GameConstants.getinitialMaximumLevelPlayed());
         Open(1);
         Assert.Equal(1, events());
 
         Open(14);
         Assert.Contains("[analytics] LevelNumber level=14", Printed);
-        Assert.True(GameConstants.getinitialMaximumLevelPlayed() > stored);
+        Assert.Equal(14, GameConstants.getinitialMaximumLevelPlayed());
         Assert.Equal(0, GameConstants.getMaximumLevelPlayed());
 
         Open(15);
         Assert.Contains("[analytics] LevelNumber levelHigh=15", Printed);
-        Assert.True(GameConstants.getMaximumLevelPlayed() > 0);
+        Assert.Equal(15, GameConstants.getMaximumLevelPlayed());
         Assert.Equal(3, events());
+
+        // Only a new highest level past 14 is sent as levelHigh.
+        Open(20);
+        Open(16);
+        Open(17);
+        Assert.Equal(20, GameConstants.getMaximumLevelPlayed());
+        Assert.Equal(2, Printed.Split('\n').Count(l => l.StartsWith("[analytics] LevelNumber levelHigh")));
         NoErrors();
     }
 

@@ -149,9 +149,13 @@ public class SpecialTests : GameTest
         Assert.Equal(carried.ToString(), l.Hud.txtTotalPunches.text);
         Assert.Equal("2", l.Hud.survivalLevelsText.text);
 
-        // Losing now shows the reward for one cleared level instead of the failed menu.
+        // Losing now with one enemy left goes through the save-me screen, then shows the reward for
+        // one cleared level instead of the failed menu.
+        while (l.Hud.totalEnemies > 1) Hit();
         while (l.Hud.totalPunches > 0) Miss();
         StandIn.Run(3f);
+        Assert.True(l.SaveMeMenu.gameObject.activeSelf);
+        StandIn.Run(3.5f);
         Assert.True(l.CompleteMenu.gameObject.activeSelf);
         Assert.False(l.FailedMenu.gameObject.activeSelf);
         int reward = GameConstants.SurvivalReward[0];
@@ -198,11 +202,13 @@ public class SpecialTests : GameTest
                 taps++;
                 StandIn.Frame();
                 Assert.False(hud.tutorialTap.activeInHierarchy);
-                Assert.True(hud.enemyPointer.activeSelf && hud.punchesPointer.activeSelf);
+                // The first tap points out the enemies and punches; the pointers hide 3 s later.
+                if (taps == 1) Assert.True(hud.enemyPointer.activeSelf && hud.punchesPointer.activeSelf);
             }
             StandIn.Frame();
         }
         Assert.True(l.CompleteMenu.gameObject.activeSelf);
+        Assert.False(hud.enemyPointer.activeSelf || hud.punchesPointer.activeSelf);
         Assert.Equal(2, taps);
         Assert.Equal(punches - taps, hud.totalPunches);
         Assert.False(hud.goldenPunchTutorial.activeSelf);
@@ -212,6 +218,7 @@ public class SpecialTests : GameTest
         Assert.Equal(1, ActiveScene);
         Assert.Equal(1, GameConstants.currentLevel);
         Assert.Equal(GameConstants.GAMEMODE.DEFAULT, GameConstants.gameMode);
+        Assert.Equal(GameConstants.punchesByMode[GameConstants.difficulties_Level[1]], Scenes.Level.Hud.totalPunches);
     }
 
     [Fact]
@@ -268,9 +275,18 @@ public class SpecialTests : GameTest
         LoadScene(0, 1.5f);
         Scenes.MenuScene m = Scenes.Menu;
         string rate = (1f / FrameTime).ToString("f2");
-        Assert.Equal("FPS - " + rate, GameObject.Find("FPS").GetComponent<FPSCounter>().fpsText.text);
-        Assert.Equal("FPS = " + rate, GameObject.Find("FPSTest").GetComponent<FPSTest>().txtFps.text);
+        FPSCounter counter = GameObject.Find("FPS").GetComponent<FPSCounter>();
+        FPSTest test = GameObject.Find("FPSTest").GetComponent<FPSTest>();
+        Assert.Equal("FPS - " + rate, counter.fpsText.text);
+        Assert.Equal("FPS = " + rate, test.txtFps.text);
         Assert.Equal(60, Application.targetFrameRate);
+        // Paused frames count as 0, so the reading after a pause drops (and is a number).
+        GameConstants.PauseGame();
+        StandIn.Run(0.6f);
+        GameConstants.UnPause();
+        StandIn.Run(0.55f);
+        Assert.InRange(float.Parse(counter.fpsText.text.Substring(6)), 0f, 29f);
+        Assert.InRange(float.Parse(test.txtFps.text.Substring(6)), 0f, 29f);
 
         // The camera glides towards a new spot, closing most of the gap in two seconds.
         Transform cam = m.Camera.transform;
@@ -292,7 +308,12 @@ public class SpecialTests : GameTest
         StandIn.Run(1.5f);
         Assert.Equal(2, ActiveScene);
         Assert.False(UnityEngine.Object.FindObjectOfType<FadeInOutManager>().anim.GetBool("FadeOut"));
-        Assert.NotNull(GameObject.Find("FPSCanvas"));
+        // The first menu's FPS canvas is kept across loads; the next menu's own copy goes.
+        GameObject kept = GameObject.Find("FPSCanvas");
+        kept.name = "KeptFPS";
+        LoadScene(0);
+        Assert.Null(GameObject.Find("FPSCanvas"));
+        Assert.True(counter && kept);
     }
 
     // Rules the jobs rest on.
@@ -313,6 +334,7 @@ public class SpecialTests : GameTest
         Assert.False(hint.activeSelf);
 
         // Used once (thrown and split), the hint is gone for good: a kill then a miss shows nothing.
+        l.Lightning.SetActive(false);
         AimAndTap();
         for (float t = 0f; t < 2f && !l.Hud.gPTapHere.activeSelf; t += FrameTime) StandIn.Frame();
         Player.Tap();
@@ -323,6 +345,22 @@ public class SpecialTests : GameTest
         Miss();
         StandIn.Run(1.5f);
         Assert.False(l.Hud.goldenPunchTutorial.activeSelf);
+    }
+
+    [Fact]
+    public void AGoldenPunchThatLandsUnsplitLeavesTheNextTapAThrow()
+    {
+        GameConstants.GoldenPunchUsed();
+        Scenes.LevelScene l = OpenLevel(3);
+        l.Lightning.SetActive(false);
+        l.GoldenPunchButton.onClick.Invoke();
+        StandIn.Frame();
+        int punches = l.Hud.totalPunches;
+        Hit();
+        Assert.False(GameConstants.isGoldenPunchReleased);
+        AimAndTap();
+        StandIn.Run(0.5f);
+        Assert.Equal(punches - 1, l.Hud.totalPunches);
     }
 
     [Fact]
