@@ -37,6 +37,19 @@ public class SpecialTests : GameTest
         }).DefaultIfEmpty(180f).Min();
     }
 
+    // Waits for the level's traffic to send out its first car.
+    static GameObject FirstCarOnTheStreet(Scenes.LevelScene l)
+    {
+        GameObject car = null;
+        for (float t = 0f; t < 10f && car == null; t += FrameTime)
+        {
+            StandIn.Frame();
+            car = l.Hurdles.poolDictionary["Car"].FirstOrDefault(c => c.activeSelf);
+        }
+        Assert.NotNull(car);
+        return car;
+    }
+
     // Taps when the arrow points well away from every enemy: a punch spent, nobody hit.
     static void Miss()
     {
@@ -414,13 +427,7 @@ public class SpecialTests : GameTest
     public void HurdleSoundIsMutedWhilePausedAndBackOnResume()
     {
         Scenes.LevelScene l = OpenLevel(3);
-        AudioSource engine = null;
-        for (float t = 0f; t < 10f && engine == null; t += FrameTime)
-        {
-            StandIn.Frame();
-            engine = l.Hurdles.poolDictionary["Car"].Where(c => c.activeSelf).Select(c => c.GetComponent<AudioSource>()).FirstOrDefault();
-        }
-        Assert.NotNull(engine);
+        AudioSource engine = FirstCarOnTheStreet(l).GetComponent<AudioSource>();
         Assert.False(engine.mute);
 
         l.Hud.pauseButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
@@ -435,13 +442,7 @@ public class SpecialTests : GameTest
     public void HurdleSlowsDownWhileBlockedByTheOneAhead()
     {
         Scenes.LevelScene l = OpenLevel(3);
-        GameObject rear = null;
-        for (float t = 0f; t < 10f && rear == null; t += FrameTime)
-        {
-            StandIn.Frame();
-            rear = l.Hurdles.poolDictionary["Car"].FirstOrDefault(c => c.activeSelf);
-        }
-        Assert.NotNull(rear);
+        GameObject rear = FirstCarOnTheStreet(l);
 
         // Another car of the pool put just ahead in the same lane, as the manager spawns one.
         GameObject ahead = l.Hurdles.poolDictionary["Car"].First(c => !c.activeSelf);
