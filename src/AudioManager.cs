@@ -39,12 +39,12 @@ public class AudioManager : MonoBehaviour
         foreach (Sound s in mySounds)
         {
 
-            // A missing first clip breaks out of the whole loop, so no sound after this one gets
-            // sources or joins a category list.
+            // A missing first clip skips only this sound; the sounds after it still get sources
+            // and join their category lists.
             if (s.sounds[0].clip == null)
             {
                 Debug.LogWarning("Clip Missing for sound : " + s.soundName);
-                break;
+                continue;
             }
 
             // The array is always sized to the variants, but holds nulls when shouldGenerateSource
@@ -102,8 +102,9 @@ public class AudioManager : MonoBehaviour
             StopAllMusic();
         int rand = Random.Range(0, s.sounds.Length);
 
-        // Needs generated sources; with shouldGenerateSource off this entry is null.
-        s.source[rand].Play();
+        // Needs generated sources; with shouldGenerateSource off this entry is null and nothing plays.
+        if (s.source[rand])
+            s.source[rand].Play();
         
     }
 
@@ -113,7 +114,8 @@ public class AudioManager : MonoBehaviour
         {
             for (int j = 0; j < allMusic[i].source.Length; j++)
             {
-                allMusic[i].source[j].Stop();
+                if (allMusic[i].source[j])
+                    allMusic[i].source[j].Stop();
             }
         }
     }
@@ -125,7 +127,8 @@ public class AudioManager : MonoBehaviour
             return;
         for (int i = 0; i < s.sounds.Length; i++)
         {
-            s.source[i].Stop();
+            if (s.source[i])
+                s.source[i].Stop();
         }
 
     }
@@ -152,7 +155,7 @@ public class AudioManager : MonoBehaviour
         {
             for (int j = 0; j < allOtherSounds[i].source.Length; j++)
             {
-                if (allOtherSounds[i].source[j].loop)
+                if (allOtherSounds[i].source[j] && allOtherSounds[i].source[j].loop)
                     allOtherSounds[i].source[j].Stop();
             }
         }

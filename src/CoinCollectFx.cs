@@ -48,14 +48,15 @@ public class CoinCollectFx : MonoBehaviour
     }
 
     /// <summary>
-    /// Temporarily swaps the origin; SpawnCoins restores the default at the end, so overlapping
-    /// calls can lose the original origin.
+    /// Temporarily swaps the origin; SpawnCoins restores the default at the end. The default is
+    /// saved once, so overlapping calls keep the original origin.
     /// </summary>
     public void PlayCoinsAnimation(int coins, GameObject newOrigin)
     {
         amount = coins;
         changedOrigin = true;
-        defaultCoinOrigin = origin;
+        if (defaultCoinOrigin == null)
+            defaultCoinOrigin = origin;
         origin = newOrigin;
         StartCoroutine(SpawnCoins());
     }
@@ -63,7 +64,7 @@ public class CoinCollectFx : MonoBehaviour
     IEnumerator SpawnCoins()
     {
         CoinFX.SetActive(true);
-        // A new holder object is made each run and is not destroyed here, only its children.
+        // A new holder object is made each run and destroyed once its last icon is gone.
         GameObject orign = new GameObject("CoinToInstantiate");
         orign.transform.position = origin.transform.position;
         orign.transform.SetParent(coin.transform.parent);
@@ -105,12 +106,14 @@ public class CoinCollectFx : MonoBehaviour
 
         }
 
-        if (changedOrigin)
+        // Restores this effect's own saved origin, whatever the punch effect changed.
+        if (defaultCoinOrigin != null)
         {
             origin = defaultCoinOrigin;
             changedOrigin = false;
         }
 
+        Destroy(orign, time + 0.5f);
         CoinFX.SetActive(false);
         EventManager.TriggerEvent(EventManager.instance.CoinCollectedEndEvent);
     }
@@ -125,7 +128,8 @@ public class CoinCollectFx : MonoBehaviour
     {
         punchesAmount = punches;
         changedOrigin = true;
-        defaultOrigin = punchOrigin;
+        if (defaultOrigin == null)
+            defaultOrigin = punchOrigin;
         punchOrigin = newOrigin;
         StartCoroutine(SpawnPunches());
     }
@@ -179,14 +183,14 @@ public class CoinCollectFx : MonoBehaviour
             yield return new WaitForSecondsRealtime(rate + 0.2f);
         }
 
-        // changedOrigin is shared with the coin effect, so running both effects at once can
-        // restore the wrong origin.
-        if (changedOrigin)
+        // Restores this effect's own saved origin, whatever the coin effect changed.
+        if (defaultOrigin != null)
         {
             punchOrigin = defaultOrigin;
             changedOrigin = false;
         }
 
+        Destroy(orign, time + 1);
         punchFX.SetActive(false);
         EventManager.TriggerEvent(EventManager.instance.CoinCollectedEndEvent);
     }

@@ -39,7 +39,7 @@ public class GameConstants
     /// Indexed by level, like levelEnemies. Both arrays must cover every level index that is used.
     /// </summary>
     public static int[] difficulties_Level = new int[] {
-    0, 1, 0, 1, 2,1,1,2,2,1,1,2,2,2,3,1,2,1,2,2,2,2,2,2,2
+    0, 1, 0, 1, 2,1,1,2,2,1,1,2,2,2,3,1,2,1,2,2,2,2,2,2,2,2
     };
 
     public static int[] SurvivalReward = new int[] { 50, 100, 1, 2, 3, 4, 5,6,7,8,9 };

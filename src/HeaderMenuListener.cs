@@ -94,8 +94,8 @@ public class HeaderMenuListener : MonoBehaviour
     public void UpdateCoins ()
 	{
         coinsText.text = GameConstants.GetCoins().ToString();
-        // Lerps toward the cached currCoins. prvCoins is not set here, so the start value is
-        // whatever the previous lerp left.
+        // Lerps toward the cached currCoins. prvCoins is not set here: Start lerps from 0, and
+        // UpdateCoins(int) sets it to the count shown first.
         coinsToUpdate = currCoins;
         startLerp = true;
     }
@@ -134,6 +134,7 @@ public class HeaderMenuListener : MonoBehaviour
         }
         else
         {
+            prvCoins = prevCoins;
             UpdateCoins();
         }
     }

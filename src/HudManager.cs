@@ -559,6 +559,8 @@ public class HudManager : MonoBehaviour
 		{
 			SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex - 1);
 			GameConstants.sceneNumber--;
+			// The level before this one, whose enemies the next HUD reads.
+			GameConstants.currentLevel--;
 		}
 	}
 

@@ -77,8 +77,8 @@ public class HurdleManager : MonoBehaviour
     }
     private void Start()
     {
-        // Runs before the two default lanes are made, so for trains the list must already hold at
-        // least two lanes.
+        // Runs before the two default lanes are made, so for trains it pushes out only the lanes
+        // the list already holds, at most two.
         ManageDifficulty();
 
         if (vehicleStartPosition.Count <= 0)
@@ -176,7 +176,7 @@ public class HurdleManager : MonoBehaviour
                 break;
             case VehicleType.Train:
                 extra = 2;
-                for (int i = 0; i < 2; i++)
+                for (int i = 0; i < Mathf.Min(2, vehicleStartPosition.Count); i++)
                 {
                     // Train lanes are pushed out by 1.32 and clamped to ±14. Example: x = 12 gives
                     // 15.84, clamped to 14.

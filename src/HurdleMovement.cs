@@ -24,6 +24,7 @@ public class HurdleMovement : MonoBehaviour, IHurdleMovement
     float originUpward_Offset = 0.25f; //IN EDITOR VALUE TO PLUG IN
 
     public bool canCheckForThisLane = true;
+    float spawnedZ; // The z of the last spawn, taken into distanceToDisable
 
     void OnEnable()
     {
@@ -79,9 +80,10 @@ public class HurdleMovement : MonoBehaviour, IHurdleMovement
     public void SpawnedObject()
     {
         rayLength = myVehicleData.radiusX+2f;
-        // Adds to the old value on every spawn, so the limit grows each time this pooled object is
-        // reused.
-        distanceToDisable = distanceToDisable + this.transform.position.z;
+        // Adds this spawn's z in place of the last spawn's, so the limit stays the same each time
+        // this pooled object is reused.
+        distanceToDisable = distanceToDisable - spawnedZ + this.transform.position.z;
+        spawnedZ = this.transform.position.z;
 
     }
     // Update is called once per frame

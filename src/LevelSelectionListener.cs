@@ -235,13 +235,13 @@ public class LevelSelectionListener : MonoBehaviour
         GameConstants.levelMode = GameConstants.LEVELMODE.SURVIVAL;
         int lastUnlockedLevel = GetTheLastUnlockedLevel();
 
-        // The max is exclusive, so the +1 includes lastUnlockedLevel; this can loop forever if
-        // only currentLevel is possible.
-        int levelNumber = UnityEngine.Random.Range(GameConstants.levelStartIndex, lastUnlockedLevel + 1);
+        // A level number from 1; the max is exclusive, so the +1 includes lastUnlockedLevel. This
+        // can loop forever if only currentLevel is possible.
+        int levelNumber = UnityEngine.Random.Range(1, lastUnlockedLevel + 1);
 
         while (levelNumber == GameConstants.currentLevel)
         {
-            levelNumber = UnityEngine.Random.Range(GameConstants.levelStartIndex, lastUnlockedLevel + 1);
+            levelNumber = UnityEngine.Random.Range(1, lastUnlockedLevel + 1);
         }
         GameConstants.ResetSurvivalMode();
         GameConstants.currentLevel = levelNumber;

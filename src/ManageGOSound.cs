@@ -25,6 +25,9 @@ public class ManageGOSound : MonoBehaviour
             // of globally.
             audioSource = gameObject.AddComponent<AudioSource>();
             audioSource.clip = myClip;
+            // The clip is set after the source woke, so it is started here when sounds are on.
+            if (GameConstants.isSoundEnabled())
+                audioSource.Play();
         }
     }
 

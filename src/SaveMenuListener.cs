@@ -76,6 +76,8 @@ public class SaveMenuListener : MonoBehaviour
 
     void OnVideoCompleted()
     {
+        // As on a cancelled video, the screen runs its fill and takes a tap again when next shown.
+        isWatchVideoClicked = false;
         HudManager.instance.SavedByVideo();
         // One video saves once; a later video on the failed menu must not save again.
         EventManager.StopListening(EventManager.instance.OnRewardedAd_Completed, OnVideoCompleted);

@@ -13,6 +13,11 @@ public class SecondaryWeapon : MonoBehaviour
     public GameObject effect_HitWithHurdle, effect_HitWithEnemy, effect_HitWithLightning;
     //Bool to check.
     bool hasCollided;
+    //Each split shows this weapon again, and it hits anew.
+    void OnEnable()
+    {
+        hasCollided = false;
+    }
     //On collision with box.
     void OnCollisionEnter(Collision other)
     {
@@ -27,9 +32,14 @@ public class SecondaryWeapon : MonoBehaviour
         {
             //Cache the value, has collided.
             hasCollided = true;
-            //If the enemy is already dead.
+            //If the enemy is already dead, this weapon still ends as on a kill:
+            //time back to normal, weapon hidden.
             if (other.transform.GetComponent<EnemyDeathManager>().isDead)
+            {
+                Time.timeScale = 1;
+                gameObject.SetActive(false);
                 return;
+            }
             //Else call it's death animation.
             other.transform.GetComponent<EnemyDeathManager>().CallDeath();
 

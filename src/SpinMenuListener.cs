@@ -117,15 +117,16 @@ public class SpinMenuListener : MonoBehaviour
             }
         }
 
-        // Lerp mode starts stopped so Update does not spin the wheel until ResetSpin clears
-        // isStopped.
+        // Both modes start stopped so Update does not spin the wheel until ResetSpin clears
+        // isStopped or shouldStop.
         switch (spinMethod)
         {
             case SpinMethod.Lerp:
                 isStopped = true;
                 break;
             case SpinMethod.ANIMATIONCURVE:
-
+                // Starts stopped too, so only a spent spin turns the wheel to a prize.
+                shouldStop = true;
                 break;
         }
     }
@@ -188,9 +189,12 @@ public class SpinMenuListener : MonoBehaviour
                 {
                     check = curvePosition > 0.9f;
                 }
-                else
+                else if (!shouldStop)
                 {
                     shouldStop = curvePosition < 0.11f;
+                    // Once the wheel stops, the slot under the pointer is the prize, as in Lerp mode.
+                    if (shouldStop)
+                        OnRewarded(spinPointerController.lastCollidedGO.GetComponent<SpinRewardContainer>().reward);
                 }
 
                 
@@ -414,6 +418,9 @@ public class SpinMenuListener : MonoBehaviour
     private void ShowBackButton()
     {
         NoSpinLeft();
+        // With spins still stored, the spin button comes back instead of the bonus video.
+        if (isSpinAllowed)
+            AnimateToSpin();
         backButton.SetActive(true);
         punchPlusButton.GetComponent<Button>().interactable = true;
         EventManager.StopListening(EventManager.instance.CoinCollectedEndEvent, ShowBackButton);

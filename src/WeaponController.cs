@@ -28,6 +28,7 @@ public class WeaponController : MonoBehaviour
 	Rigidbody[] secRigidBodies = new Rigidbody[2];
 	Vector3[] tars = new Vector3[2];
 	Vector3[] secLocalPositions;
+	Quaternion[] secLocalRotations;
 
 	public GameObject frwrdTarget;
 	public float diversionSpeed = 10;
@@ -132,10 +133,12 @@ public class WeaponController : MonoBehaviour
 		Destroy(effOnSplit, 1.5f);
 
 		secLocalPositions = new Vector3[secPunches.Length];
+		secLocalRotations = new Quaternion[secPunches.Length];
 
 		for (int i = 0; i < 2; i++)
 		{
 			secLocalPositions[i] = secPunches[i].transform.localPosition;
+			secLocalRotations[i] = secPunches[i].transform.localRotation;
 			secPunches[i].SetActive(true);
 			secPunches[i].transform.SetParent(containerParent.transform);
 
@@ -164,13 +167,15 @@ public class WeaponController : MonoBehaviour
 
 	void ReAssignChild()
 	{
-        // Also undoes the 0.7 slow motion from release and the pause from the tutorial.
+        // Also undoes the 0.7 slow motion from release and the pause from the tutorial; the side
+        // punches go back to their places and turns.
         Time.timeScale = 1;
 
 		for (int i = 0; i < 2; i++)
 		{
 			secPunches[i].transform.SetParent(transform);
 			secPunches[i].transform.localPosition = secLocalPositions[i];
+			secPunches[i].transform.localRotation = secLocalRotations[i];
 			secRigidBodies[i].velocity = Vector3.zero;
 		}
 	}
@@ -181,6 +186,8 @@ public class WeaponController : MonoBehaviour
 		{
             EventManager.StopListening(EventManager.instance.splitGoldenPunch, SplitIntoTwoMore);
 			GameConstants.isGoldenPunchReleased = false;
+			// A golden punch that is gone ends its slow motion, whatever it hit.
+			Time.timeScale = 1;
 		}
 
 		isReleased = false;
@@ -222,8 +229,8 @@ public class WeaponController : MonoBehaviour
 			GameConstants.isGoldenPunchReleased = true;
 			transform.GetChild(1).gameObject.SetActive(true);
 
-			// Slow motion while the golden punch is in flight; each collision branch sets the time
-			// scale back to 1.
+			// Slow motion while the golden punch is in flight; most collision branches set the time
+			// scale back to 1, and so does hiding the punch.
 			Time.timeScale = .7f;
 
 			if (!GameConstants.IsGoldenPunchUsed())

@@ -31,6 +31,9 @@ public class WindowsManager : MonoBehaviour
         {
             openDuration = waveWait - 0.1f;
         }
+        // One longer than the time between two openings of a slot is cut to just under it, so a
+        // window closes before its slot opens the next one.
+        openDuration = Mathf.Min(openDuration, waveWait + windowAtATime * objectWait - 0.1f);
         // Holds one pending-close slot per window opened in a wave.
         windowsClosing = new Coroutine[windowAtATime];
         windowsCoroutine = StartCoroutine(ControlTheWindows());
@@ -105,8 +108,8 @@ public class WindowsManager : MonoBehaviour
                 //if previous coroutine exists then stop it
                 if (windowsClosing[i] != null)
                 {
-                    // Cancels the slot's still-pending close, so the slot only ever closes its
-                    // newest window.
+                    // The slot's earlier close has run by now, since openDuration is shorter than the
+                    // time between two openings of a slot.
                     StopCoroutine(windowsClosing[i]);
                 }
 

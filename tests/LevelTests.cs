@@ -320,15 +320,57 @@ public class LevelTests : GameTest
         Assert.Equal("2", l.Complete.levelsCompletedText.text);
     }
 
-    // A punch placed just short of the target and thrown at it.
-    static GameObject Throw(Vector3 target, float from = 1.5f, GameObject prefab = null)
+    // A punch placed just short of the target and thrown at it (straight ahead unless told).
+    static GameObject Throw(Vector3 target, float from = 1.5f, GameObject prefab = null, Vector3? direction = null)
     {
         GameObject punch = UnityEngine.Object.Instantiate(prefab ?? Scenes.Weapons[0]);
-        punch.transform.position = target - Vector3.forward * from;
+        Vector3 way = direction ?? Vector3.forward;
+        punch.transform.position = target - way * from;
         Rigidbody body = punch.GetComponent<Rigidbody>();
         body.useGravity = false;
-        body.velocity = Vector3.forward * 20f;
+        body.velocity = way * 20f;
         return punch;
+    }
+
+    // Rule: a golden punch that only knocks the sign loose flies on in slow motion, which ends once
+    // it is gone; a side punch shown again by a later split kills again.
+    [Fact]
+    public void GoldenPunchSlowMotionEndsWhenItIsGoneAndSidePunchesHitAnewEachSplit()
+    {
+        GameConstants.GoldenPunchUsed();
+        Scenes.LevelScene l = OpenLevel(3);
+        l.Lightning.SetActive(false);
+        GameObject golden = Throw(l.Sign.transform.position, prefab: Scenes.GoldenPunch, direction: Vector3.right);
+        golden.GetComponent<WeaponController>().ReleasedThisWeapon();
+        Assert.Equal(0.7f, Time.timeScale);
+        StandIn.Run(0.3f);
+        Assert.Null(l.Sign.transform.parent);
+        Assert.True(golden.activeSelf);
+        StandIn.Run(3.5f);
+        Assert.False(golden.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+
+        GameObject side = Throw(l.Enemies[0].transform.position + Vector3.up, prefab: Scenes.GoldenPunch.transform.GetChild(2).gameObject);
+        StandIn.Run(0.3f);
+        Assert.True(l.Enemies[0].isDead);
+        Assert.False(side.activeSelf);
+        side.SetActive(true);
+        side.transform.position = l.Enemies[1].transform.position + Vector3.up - Vector3.forward * 1.5f;
+        side.GetComponent<Rigidbody>().velocity = Vector3.forward * 20f;
+        StandIn.Run(0.3f);
+        Assert.True(l.Enemies[1].isDead);
+        Assert.False(side.activeSelf);
+    }
+
+    // Rule: the previous level opens with its own enemies.
+    [Fact]
+    public void PreviousLevelOpensWithItsOwnEnemies()
+    {
+        Scenes.LevelScene l = OpenLevel(3);
+        l.Hud.PreviousLevel();
+        StandIn.Run(1f);
+        Assert.Equal(2, ActiveScene);
+        Assert.Equal(GameConstants.levelEnemies[1], Scenes.Level.Hud.totalEnemies);
     }
 
     // Rule: what a punch does to what it hits.

@@ -134,6 +134,18 @@ public class MenuExtrasTests : GameTest
         Assert.Equal(GameConstants.GetGoldenPunches().ToString(), M.Header.goldenPunchesTxt.text);
         Assert.True(spin.backButton.activeSelf);
         Assert.True(spin.bonusSpinButton.activeSelf);
+
+        // With a spin still stored after the one spent, Collect brings the spin button back.
+        GameConstants.SetSpin(2);
+        M.Zui.OpenMenu(M.MainMenu);
+        OpenSpinMenu();
+        Click(spin.spinButton);
+        StandIn.Run(9f);
+        Click(spin.collectButton);
+        for (float t = 0f; t < 60f && !spin.backButton.activeSelf; t += 1f / 30f) StandIn.Frame();
+        Assert.True(spin.backButton.activeSelf);
+        Assert.True(spin.spinButton.activeSelf);
+        Assert.False(spin.bonusSpinButton.activeSelf);
     }
 
     [Fact]
@@ -266,6 +278,7 @@ public class MenuExtrasTests : GameTest
 
         // Pause: the rotating punch stops and the street's own source is muted until resumed.
         AudioSource street = GameObject.Find("StreetNoise").GetComponent<AudioSource>();
+        Assert.True(street.isPlaying);
         Click(level.Hud.pauseButton);
         Assert.False(Source("RotatingPunch").isPlaying);
         Assert.True(street.mute);
@@ -296,6 +309,41 @@ public class MenuExtrasTests : GameTest
         Assert.True(Source("Gameplay").isPlaying);
         Assert.False(Source("Traffic").isPlaying);
         Assert.False(Source("RotatingPunch").isPlaying);
+        Assert.False(GameObject.Find("StreetNoise").GetComponent<AudioSource>().isPlaying);
+    }
+
+    // Rule: a sound without a clip is skipped and one without sources of its own stops nothing,
+    // while the sounds listed after them still play and stop.
+    [Fact]
+    public void SoundsWithoutAClipOrSourcesLeaveTheOthersWorking()
+    {
+        LoadScene(0);
+        Func<string, Sound.SoundCategories, bool, bool, Sound> sound = (name, category, clip, sources) => new Sound
+        {
+            soundName = name,
+            soundCategories = category,
+            shouldGenerateSource = sources,
+            sounds = new[] { new Sound.soundSpec { clip = clip ? new AudioClip { name = name } : null, loop = true } },
+        };
+        GameObject go = new GameObject("OtherSounds");
+        go.SetActive(false);
+        AudioManager manager = go.AddComponent<AudioManager>();
+        manager.mySounds = new[]
+        {
+            sound("NoClip", Sound.SoundCategories.Sound, false, true), sound("Theme", Sound.SoundCategories.Music, true, false),
+            sound("Hum", Sound.SoundCategories.Sound, true, false), sound("Beep", Sound.SoundCategories.Sound, true, true),
+        };
+        AudioManager.instance = null;
+        go.SetActive(true);
+
+        manager.PlaySound("Beep");
+        AudioSource beep = manager.mySounds[3].source[0];
+        Assert.True(beep.isPlaying);
+        manager.PauseSound("Hum");
+        manager.StopAllMusic();
+        Assert.True(beep.isPlaying);
+        manager.StopAllLoopSounds();
+        Assert.False(beep.isPlaying);
     }
 
     [Fact]

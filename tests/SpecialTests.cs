@@ -98,6 +98,7 @@ public class SpecialTests : GameTest
 
         // A second tap splits it: the side punches fly off and apart.
         GameObject[] sides = punch.GetComponent<WeaponController>().secPunches;
+        Quaternion[] turns = sides.Select(s => s.transform.localRotation).ToArray();
         Player.Tap();
         StandIn.Frame();
         Assert.Equal(1f, Time.timeScale);
@@ -109,8 +110,11 @@ public class SpecialTests : GameTest
         Assert.All(sides, s => Assert.True(s.transform.position.z > frozen.z + 5f));
         Assert.True(Vector3.Distance(sides[0].transform.position, sides[1].transform.position) > apart + 1f);
 
-        // None left: the golden punch menu opens and pauses; the store refuses; AddPunches grants.
+        // Back with the punch, the side punches are turned as before the split.
         StandIn.Run(2.5f);
+        Assert.Equal(turns, sides.Select(s => s.transform.localRotation).ToArray());
+
+        // None left: the golden punch menu opens and pauses; the store refuses; AddPunches grants.
         l.GoldenPunchButton.onClick.Invoke();
         StandIn.Frame();
         Assert.True(l.GoldenPunchMenu.gameObject.activeSelf);
@@ -246,6 +250,10 @@ public class SpecialTests : GameTest
         Assert.True(blends.Distinct().Count() > 1);
         Assert.Equal((HurdleManager.DifficultyLevels)(int)GameConstants.levelDifficulty, l.Hurdles.difficulty);
 
+        // A copy of the building whose windows are set to stay open past their slot's next opening.
+        WindowsManager slow = UnityEngine.Object.Instantiate(l.Windows.gameObject).GetComponent<WindowsManager>();
+        slow.openDuration = 10f;
+
         ParachuteEnemy parachute = l.Enemies.Last().GetComponent<ParachuteEnemy>();
         Vector3[] start = l.Enemies.Select(e => e.transform.position).ToArray();
         Vector3[] lanes = l.Hurdles.vehicleStartPosition.Select(v => v.position).ToArray();
@@ -261,6 +269,7 @@ public class SpecialTests : GameTest
                 birdSwitchedOff |= !bird.activeSelf && m.currentDistance > m.distanceToDisable;
             }
             Assert.True(l.Windows.windows.Count(w => w.CurrentState == "Open") <= l.Windows.windowAtATime);
+            Assert.True(slow.windows.Count(w => w.CurrentState == "Open") <= slow.windowAtATime);
             windowClosed |= l.Windows.windows.Any(w => w.CurrentState == "Close");
             if (t > parachute.startingDuration.y)
             {
@@ -436,6 +445,47 @@ public class SpecialTests : GameTest
         Child(l.Pause, "Resume").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         StandIn.Frame();
         Assert.False(engine.mute);
+    }
+
+    // Rule: a train manager given one lane, the least its tooltip asks for, starts and sends trains.
+    [Fact]
+    public void ATrainManagerWithOneLaneSendsTrains()
+    {
+        Scenes.LevelScene l = OpenLevel(1);
+        GameObject go = new GameObject("OneLane");
+        go.SetActive(false);
+        HurdleManager trains = go.AddComponent<HurdleManager>();
+        trains.vehicleType = HurdleManager.VehicleType.Train;
+        trains.vehicles = l.Hurdles.vehicles;
+        trains.vehicleStartPosition = new System.Collections.Generic.List<Vehicle> { new Vehicle { lane = 1, position = new Vector3(-12f, 0f, 8f) } };
+        go.SetActive(true);
+        StandIn.Run(3f);
+        Assert.Equal(-14f, trains.vehicleStartPosition[0].position.x);
+        Assert.Contains(trains.poolDictionary["Train"], t => t.activeSelf);
+    }
+
+    // Rule: a pooled car sent out again switches off as far out as the first time.
+    [Fact]
+    public void AReusedHurdleSwitchesOffAtTheSameDistance()
+    {
+        Scenes.LevelScene l = OpenLevel(3);
+        HurdleMovement[] cars = l.Hurdles.poolDictionary["Car"].Select(c => c.GetComponent<HurdleMovement>()).ToArray();
+        int[] spawns = new int[cars.Length];
+        bool[] shown = new bool[cars.Length];
+        for (float t = 0f; t < 40f; t += FrameTime)
+        {
+            StandIn.Frame();
+            for (int i = 0; i < cars.Length; i++)
+            {
+                if (cars[i].gameObject.activeSelf && !shown[i])
+                {
+                    spawns[i]++;
+                    Assert.Equal(10f + l.Hurdles.vehicleStartPosition[cars[i].currentLane].position.z, cars[i].distanceToDisable);
+                }
+                shown[i] = cars[i].gameObject.activeSelf;
+            }
+        }
+        Assert.Contains(spawns, n => n > 1);
     }
 
     [Fact]
