@@ -60,6 +60,12 @@ public abstract class GameTest : IDisposable
         return Scenes.Level;
     }
 
+    /// <summary>Runs frames until done, or until limit seconds have passed.</summary>
+    protected static void RunUntil(Func<bool> done, float limit)
+    {
+        for (float t = 0f; t < limit && !done(); t += 1f / 30f) StandIn.Frame();
+    }
+
     /// <summary>Waits for the arrow to point at an enemy, then taps Attack.</summary>
     protected static void AimAndTap(float limit = 10f)
     {

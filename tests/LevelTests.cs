@@ -37,11 +37,6 @@ public class LevelTests : GameTest
         return Enumerable.Range(0, parent.childCount).Select(parent.GetChild).Single(c => c.name == name);
     }
 
-    static void RunUntil(Func<bool> done, float limit)
-    {
-        for (float t = 0f; t < limit && !done(); t += 1f / 30f) StandIn.Frame();
-    }
-
     // Job 17: level start.
     [Fact]
     public void LevelStartSetsPunchesEnemiesAndMusic()

@@ -142,7 +142,7 @@ public class MenuExtrasTests : GameTest
         Click(spin.spinButton);
         StandIn.Run(9f);
         Click(spin.collectButton);
-        for (float t = 0f; t < 60f && !spin.backButton.activeSelf; t += 1f / 30f) StandIn.Frame();
+        RunUntil(() => spin.backButton.activeSelf, 60f);
         Assert.True(spin.backButton.activeSelf);
         Assert.True(spin.spinButton.activeSelf);
         Assert.False(spin.bonusSpinButton.activeSelf);
