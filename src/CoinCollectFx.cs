@@ -25,7 +25,6 @@ public class CoinCollectFx : MonoBehaviour
     public  GameObject punch;
     public  GameObject punchFX;
     public  int punchesAmount;
-    bool changedOrigin = false;
 
     GameObject defaultOrigin;
 
@@ -54,7 +53,6 @@ public class CoinCollectFx : MonoBehaviour
     public void PlayCoinsAnimation(int coins, GameObject newOrigin)
     {
         amount = coins;
-        changedOrigin = true;
         if (defaultCoinOrigin == null)
             defaultCoinOrigin = origin;
         origin = newOrigin;
@@ -110,7 +108,6 @@ public class CoinCollectFx : MonoBehaviour
         if (defaultCoinOrigin != null)
         {
             origin = defaultCoinOrigin;
-            changedOrigin = false;
         }
 
         Destroy(orign, time + 0.5f);
@@ -127,7 +124,6 @@ public class CoinCollectFx : MonoBehaviour
     public void PlayPunchAnimation(int punches, GameObject newOrigin)
     {
         punchesAmount = punches;
-        changedOrigin = true;
         if (defaultOrigin == null)
             defaultOrigin = punchOrigin;
         punchOrigin = newOrigin;
@@ -187,7 +183,6 @@ public class CoinCollectFx : MonoBehaviour
         if (defaultOrigin != null)
         {
             punchOrigin = defaultOrigin;
-            changedOrigin = false;
         }
 
         Destroy(orign, time + 1);
