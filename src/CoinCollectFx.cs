@@ -69,9 +69,8 @@ public class CoinCollectFx : MonoBehaviour
         orign.transform.localScale = Vector3.one;
         float divider = amount;
 
-        // The loop is inclusive, so amount + 1 icons are spawned; with amount 100 and rate 0.2
-        // that takes about 20 seconds.
-        for (int i = 0; i <= amount; i++)
+        // One icon a coin; with amount 100 and rate 0.2 that takes about 20 seconds.
+        for (int i = 0; i < amount; i++)
         {
 
             //generate a new coin Instance of the coin

@@ -380,7 +380,6 @@ public class HudManager : MonoBehaviour
 			}
 			else
 			{
-				ShowLevelFailed();
 				EventManager.TriggerEvent(EventManager.instance.playerLoseEvent);
 				Invoke("LevelFailed", 1.8f);
 			}
