@@ -125,7 +125,7 @@ public class HudManager : MonoBehaviour
 	private void Awake()
 	{
 		// The first HudManager to wake becomes the shared instance; a later one never replaces it.
-		if ((Object)instance == (Object)null)
+		if (instance == null)
 		{
 			instance = this;
 		}
@@ -150,7 +150,7 @@ public class HudManager : MonoBehaviour
 
 	private void OnEnable()
 	{
-		if ((bool)EventManager.instance)
+		if (EventManager.instance)
 		{
 			EventManager.StartListening(EventManager.instance.weaponReleasedEvent, Punched);
 			EventManager.StartListening(EventManager.instance.enemyDestroyedEvent, OnEnemyDestroyed);
@@ -168,8 +168,8 @@ public class HudManager : MonoBehaviour
 		if (GameConstants.gameMode == GameConstants.GAMEMODE.TUTORIAL)
 		{
 			Tutorial_HideTap();
-			goldenPunch.SetActive(value: false);
-			pauseButton.SetActive(value: false);
+			goldenPunch.SetActive(false);
+			pauseButton.SetActive(false);
 		}
 		else if (!GameConstants.IsGoldenPunchUsed())
 		{
@@ -185,7 +185,7 @@ public class HudManager : MonoBehaviour
 				tutorial_enemies = GameConstants.levelEnemies[SceneManager.GetActiveScene().buildIndex - GameConstants.levelStartIndex];
 			}
 		}
-		if ((bool)EventManager.instance)
+		if (EventManager.instance)
 		{
 			// Entering the HUD always resumes play, including on return from the pause menu.
 			EventManager.TriggerEvent(EventManager.instance.GameUnPaused);
@@ -204,17 +204,17 @@ public class HudManager : MonoBehaviour
 
 	private void Start()
 	{
-		if ((bool)AudioManager.instance)
+		if (AudioManager.instance)
 		{
 			AudioManager.instance.PlaySound("Gameplay");
 		}
-		int num = (int)GameConstants.levelDifficulty;
+		int difficulty = (int)GameConstants.levelDifficulty;
 		// The clamp keeps the difficulty inside the three entries read from punchesByMode.
-		num = Mathf.Clamp(num, 0, 2);
+		difficulty = Mathf.Clamp(difficulty, 0, 2);
 		switch (GameConstants.levelMode)
 		{
 		case GameConstants.LEVELMODE.DEFAULT:
-			totalPunches = GameConstants.punchesByMode[num];
+			totalPunches = GameConstants.punchesByMode[difficulty];
 			break;
 		default:
 			totalPunches = GameConstants.GetSurvivalPunches();
@@ -253,46 +253,46 @@ public class HudManager : MonoBehaviour
 	private void Tutorial_ShowTap()
 	{
 		tutorial_AttackAllowed = true;
-		tutorialContainer.SetActive(value: true);
-		tutorialTap.SetActive(value: true);
+		tutorialContainer.SetActive(true);
+		tutorialTap.SetActive(true);
 	}
 
 	private void Tutorial_HideTap()
 	{
 		tutorial_AttackAllowed = false;
-		tutorialContainer.SetActive(value: false);
-		tutorialTap.SetActive(value: false);
+		tutorialContainer.SetActive(false);
+		tutorialTap.SetActive(false);
 	}
 
 	private void GoldenPunch_ShowTutorial()
 	{
-		goldenPunchTutorial.SetActive(value: true);
-		gPTapHere.SetActive(value: false);
+		goldenPunchTutorial.SetActive(true);
+		gPTapHere.SetActive(false);
 	}
 
 	public void GoldenPunch_ShowTapToSplit()
 	{
-		goldenPunchTutorial.SetActive(value: false);
-		gPTapHere.SetActive(value: true);
+		goldenPunchTutorial.SetActive(false);
+		gPTapHere.SetActive(true);
 	}
 
 	public void GoldenPunch_HideTapToSplit()
 	{
-		goldenPunchTutorial.SetActive(value: false);
-		gPTapHere.SetActive(value: false);
+		goldenPunchTutorial.SetActive(false);
+		gPTapHere.SetActive(false);
 	}
 
 	private void GoldenPunch_HideTutorial()
 	{
-		goldenPunchTutorial.SetActive(value: false);
-		gPTapHere.SetActive(value: false);
+		goldenPunchTutorial.SetActive(false);
+		gPTapHere.SetActive(false);
 	}
 
 	private void PointEnemiesAndPunches()
 	{
 		shownPunchesAndEnemies = true;
-		enemyPointer.SetActive(value: true);
-		punchesPointer.SetActive(value: true);
+		enemyPointer.SetActive(true);
+		punchesPointer.SetActive(true);
 		// The pointers hide themselves after 3 seconds, and this runs only once per HUD because of
 		// the flag set above.
 		Invoke("HideEnemyAndPunchesPointer", 3f);
@@ -300,8 +300,8 @@ public class HudManager : MonoBehaviour
 
 	private void HideEnemyAndPunchesPointer()
 	{
-		enemyPointer.SetActive(value: false);
-		punchesPointer.SetActive(value: false);
+		enemyPointer.SetActive(false);
+		punchesPointer.SetActive(false);
 	}
 
 	public void Attack()
@@ -352,11 +352,11 @@ public class HudManager : MonoBehaviour
 	{
 		totalPunches++;
 		txtTotalPunches.text = totalPunches.ToString();
-		container.gameObject.SetActive(value: true);
+		container.gameObject.SetActive(true);
 		GameConstants.isGoldenPunchReleased = false;
 		PlayerAttackController.instance.isPunchAllowed = true;
 		PlayerAttackController.instance.AssignBone();
-		ZUIManager zUIManager = Object.FindObjectOfType<ZUIManager>();
+		ZUIManager zUIManager = FindObjectOfType<ZUIManager>();
 		zUIManager.OpenMenu(hudMenu);
 	}
 
@@ -366,7 +366,7 @@ public class HudManager : MonoBehaviour
 		if (totalEnemies > 0 && totalPunches <= 0)
 		{
 			ShowLevelFailed();
-			container.gameObject.SetActive(value: false);
+			container.gameObject.SetActive(false);
 			// A second chance is offered only when exactly one enemy remains, and at most once
 			// until isSaveUsed is reset.
 			if (totalEnemies == 1 && totalPunches <= 0 && !GameConstants.isSaveUsed)
@@ -390,7 +390,7 @@ public class HudManager : MonoBehaviour
 			// Setting the flag here stops a win from later offering a second chance.
 			GameConstants.isSaveUsed = true;
 			EventManager.TriggerEvent(EventManager.instance.playerWonEvent);
-			container.gameObject.SetActive(value: false);
+			container.gameObject.SetActive(false);
 			ShowLevelComplete();
 			Invoke("LevelCompleted", 3f);
 		}
@@ -436,7 +436,7 @@ public class HudManager : MonoBehaviour
 				// With no golden punches left, the purchase menu opens and nothing is fired.
 				if (totalGoldenPunches <= 0)
 				{
-					ZUIManager zUIManager = Object.FindObjectOfType<ZUIManager>();
+					ZUIManager zUIManager = FindObjectOfType<ZUIManager>();
 					zUIManager.OpenMenu(goldenPunchMenu);
 					return;
 				}
@@ -470,7 +470,7 @@ public class HudManager : MonoBehaviour
 	public void NextLevel()
 	{
 		int buildIndex = SceneManager.GetActiveScene().buildIndex;
-		FadeInOutManager fadeInOutManager = Object.FindObjectOfType<FadeInOutManager>();
+		FadeInOutManager fadeInOutManager = FindObjectOfType<FadeInOutManager>();
 		Debug.Log("Scene Count = " + (SceneManager.sceneCountInBuildSettings - 1) + " Current Scene : " + (buildIndex + 1));
 		switch (GameConstants.levelMode)
 		{
@@ -509,15 +509,15 @@ public class HudManager : MonoBehaviour
 			// The int form of Random.Range excludes the upper bound, so the +1 makes the last
 			// unlocked level reachable; the loop rerolls to avoid repeating the current level
 			// while the range holds another one.
-			int num = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
-			while (num == GameConstants.currentLevel && theLastUnlockedLevel > GameConstants.levelStartIndex)
+			int level = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
+			while (level == GameConstants.currentLevel && theLastUnlockedLevel > GameConstants.levelStartIndex)
 			{
-				num = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
+				level = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
 			}
-			GameConstants.currentLevel = num;
-			GameConstants.levelDifficulty = (GameConstants.LevelDifficulty)GameConstants.difficulties_Level[num];
-			GameConstants.sceneNumber = num;
-			sceneToLoad = num;
+			GameConstants.currentLevel = level;
+			GameConstants.levelDifficulty = (GameConstants.LevelDifficulty)GameConstants.difficulties_Level[level];
+			GameConstants.sceneNumber = level;
+			sceneToLoad = level;
 			ResetSurvival();
 			break;
 		}
@@ -581,9 +581,7 @@ public class HudManager : MonoBehaviour
 		// Stars grow by the punches left plus the difficulty value, e.g. 2 punches left on
 		// difficulty 1 adds 3.
 		GameConstants.starsCollected += totalPunches + (int)GameConstants.levelDifficulty;
-		int num = 0;
-		num = GameConstants.currentLevel;
-		GameConstants.UnlockItem(GameConstants.levelString + num);
+		GameConstants.UnlockItem(GameConstants.levelString + GameConstants.currentLevel);
 		if (GameConstants.levelMode == GameConstants.LEVELMODE.SURVIVAL)
 		{
 			GameConstants.survivalLevelsCompleted++;
@@ -592,7 +590,7 @@ public class HudManager : MonoBehaviour
 		}
 		else
 		{
-			ZUIManager zUIManager = Object.FindObjectOfType<ZUIManager>();
+			ZUIManager zUIManager = FindObjectOfType<ZUIManager>();
 			zUIManager.OpenMenu(levelCompleteMenu);
 			// Back from the complete menu returns to this HUD's menu.
 			levelCompleteMenu.PreviousMenu = GetComponent<Menu>();
@@ -611,7 +609,7 @@ public class HudManager : MonoBehaviour
 
 	public void LevelFailed()
 	{
-		ZUIManager zUIManager = Object.FindObjectOfType<ZUIManager>();
+		ZUIManager zUIManager = FindObjectOfType<ZUIManager>();
 		if (GameConstants.levelMode == GameConstants.LEVELMODE.SURVIVAL && GameConstants.survivalLevelsCompleted > 0)
 		{
 			zUIManager.OpenMenu(levelCompleteMenu);
@@ -627,23 +625,23 @@ public class HudManager : MonoBehaviour
 	private void ShowLevelFailed()
 	{
 		AudioManager.instance.PlaySound("LevelFailed");
-		levelFailedText.SetActive(value: true);
+		levelFailedText.SetActive(true);
 	}
 
 	private void HideLevelFailed()
 	{
-		levelFailedText.SetActive(value: false);
+		levelFailedText.SetActive(false);
 	}
 
 	private void ShowLevelComplete()
 	{
 		AudioManager.instance.PlaySound("LevelWon");
-		levelCompleteText.SetActive(value: true);
+		levelCompleteText.SetActive(true);
 	}
 
 	private void HideLevelComplete()
 	{
-		levelCompleteText.SetActive(value: false);
+		levelCompleteText.SetActive(false);
 	}
 
 	public void AddPunchFromEnemyToCanvas(Transform target, bool isGoldenPunch)
@@ -657,14 +655,14 @@ public class HudManager : MonoBehaviour
 			}
 			// The canvas effect starts at the enemy's screen position.
 			origin.transform.position = Camera.main.WorldToScreenPoint(target.position);
-			GameObject gameObject = Object.Instantiate(punchToAdd, origin.transform.position, Quaternion.identity);
-			gameObject.transform.SetParent(origin.transform);
-			gameObject.transform.position = origin.transform.position;
-			gameObject.transform.localScale = Vector3.one * 0.5f;
-			iTween.ScaleTo(gameObject, Vector3.one, time);
-			iTween.MoveTo(gameObject, iTween.Hash("position", punchDestination.transform.position, "easetype", Easetype, "ignoretimescale", true, "time", time, "oncomplete", "PunchAddedToCanvas", "oncompletetarget", base.gameObject));
+			GameObject punch = Instantiate(punchToAdd, origin.transform.position, Quaternion.identity);
+			punch.transform.SetParent(origin.transform);
+			punch.transform.position = origin.transform.position;
+			punch.transform.localScale = Vector3.one * 0.5f;
+			iTween.ScaleTo(punch, Vector3.one, time);
+			iTween.MoveTo(punch, iTween.Hash("position", punchDestination.transform.position, "easetype", Easetype, "ignoretimescale", true, "time", time, "oncomplete", "PunchAddedToCanvas", "oncompletetarget", gameObject));
 			// The copy is destroyed 0.5 s after its tween should end.
-			Object.Destroy(gameObject, time + 0.5f);
+			Destroy(punch, time + 0.5f);
 		}
 	}
 
@@ -674,7 +672,7 @@ public class HudManager : MonoBehaviour
 
 	private void OpenSaveMe()
 	{
-		ZUIManager zUIManager = Object.FindObjectOfType<ZUIManager>();
+		ZUIManager zUIManager = FindObjectOfType<ZUIManager>();
 		zUIManager.OpenMenu(saveMeMenu);
 	}
 
