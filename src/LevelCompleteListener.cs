@@ -71,26 +71,26 @@ public class LevelCompleteListener : MonoBehaviour
     private void OnEnable()
     {
         AudioManager.instance.StopAllSounds();
-        survivedLevelBG.SetActive(value: false);
+        survivedLevelBG.SetActive(false);
         if (GameConstants.levelMode == GameConstants.LEVELMODE.DEFAULT)
         {
             starsCollected += GameConstants.starsCollected;
             // The stars carried in from the HUD are clamped to 1..3 before bonuses.
             starsCollected = Mathf.Clamp(starsCollected, 1, 3);
             // Difficulty bonus: 0 gives round(0.3)=0, 1 gives round(0.6)=1, 2 gives round(0.9)=1.
-            int num = Mathf.RoundToInt((float)(1 + (int)GameConstants.levelDifficulty) * 0.3f);
-            int num2 = 0;
+            int difficultyBonus = Mathf.RoundToInt((1 + (int)GameConstants.levelDifficulty) * 0.3f);
+            int enemiesBonus = 0;
             if (GameConstants.gameMode == GameConstants.GAMEMODE.DEFAULT)
             {
                 // Levels with more than two enemies add extra stars, e.g. 4 enemies adds 2; in the
                 // tutorial this stays 0.
-                num2 = GameConstants.levelEnemies[GameConstants.currentLevel - 1] - 2;
+                enemiesBonus = GameConstants.levelEnemies[GameConstants.currentLevel - 1] - 2;
             }
-            int num3 = starsCollected + num + num2;
+            int starsWithBonuses = starsCollected + difficultyBonus + enemiesBonus;
             // The result with its bonuses is clamped again to 1..3; it is saved only when it beats
             // the stored value.
-            starsCollected = Mathf.Clamp(num3, 1, 3);
-            if (GameConstants.LoadStars(GameConstants.currentLevel - 1) < num3)
+            starsCollected = Mathf.Clamp(starsWithBonuses, 1, 3);
+            if (GameConstants.LoadStars(GameConstants.currentLevel - 1) < starsWithBonuses)
             {
                 level = GameConstants.currentLevel - 1;
                 GameConstants.SaveStars(level, starsCollected);
@@ -131,27 +131,27 @@ public class LevelCompleteListener : MonoBehaviour
         else if (GameConstants.levelMode == GameConstants.LEVELMODE.SURVIVAL)
         {
             // The tier also sets the stars shown, capped at 3.
-            int stars2 = Mathf.Clamp(survivalReward, 0, 3);
-            _starsController.ShowStars(stars2);
+            int stars = Mathf.Clamp(survivalReward, 0, 3);
+            _starsController.ShowStars(stars);
         }
     }
 
     public void RestartLevel() //Even for the survival mode
     {
-        FadeInOutManager fadeInOutManager = Object.FindObjectOfType<FadeInOutManager>();
+        FadeInOutManager fadeInOutManager = FindObjectOfType<FadeInOutManager>();
         if (GameConstants.levelMode == GameConstants.LEVELMODE.SURVIVAL)
         {
             //NEXT LEVEL
             int theLastUnlockedLevel = HudManager.instance.GetTheLastUnlockedLevel();
-            int num = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
-            while (num == GameConstants.currentLevel && theLastUnlockedLevel > GameConstants.levelStartIndex)
+            int level = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
+            while (level == GameConstants.currentLevel && theLastUnlockedLevel > GameConstants.levelStartIndex)
             {
-                num = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
+                level = Random.Range(GameConstants.levelStartIndex, theLastUnlockedLevel + 1);
             }
-            GameConstants.currentLevel = num;
-            GameConstants.levelDifficulty = (GameConstants.LevelDifficulty)GameConstants.difficulties_Level[num];
-            GameConstants.sceneNumber = num;
-            sceneToLoad = num;
+            GameConstants.currentLevel = level;
+            GameConstants.levelDifficulty = (GameConstants.LevelDifficulty)GameConstants.difficulties_Level[level];
+            GameConstants.sceneNumber = level;
+            sceneToLoad = level;
             HudManager.instance.ResetSurvival();
             GameConstants.isSaveUsed = false;
             fadeInOutManager.FadeOut();
@@ -166,7 +166,7 @@ public class LevelCompleteListener : MonoBehaviour
 
     public void Home()
     {
-        FadeInOutManager fadeInOutManager = Object.FindObjectOfType<FadeInOutManager>();
+        FadeInOutManager fadeInOutManager = FindObjectOfType<FadeInOutManager>();
         fadeInOutManager.FadeOut();
         // The scene just before the first level is the menu scene.
         sceneToLoad = GameConstants.levelStartIndex - 1;
@@ -192,8 +192,8 @@ public class LevelCompleteListener : MonoBehaviour
         if (GameConstants.levelMode == GameConstants.LEVELMODE.SURVIVAL)
         {
             collectButton.GetComponent<Button>().interactable = false;
-            doubleUpButton.SetActive(value: false);
-            survivedLevelBG.SetActive(value: true);
+            doubleUpButton.SetActive(false);
+            survivedLevelBG.SetActive(true);
             if (isCoins)
             {
                 // Coins in survival are credited once, with no double-up offer.
@@ -217,7 +217,7 @@ public class LevelCompleteListener : MonoBehaviour
             }
             else
             {
-                collectButton.SetActive(value: false);
+                collectButton.SetActive(false);
             }
             // The reward is credited on collect; a completed video credits the same amount again,
             // which doubles it.
@@ -287,7 +287,7 @@ public class LevelCompleteListener : MonoBehaviour
 
     public void OnVideoCancelled()
     {
-        ZUIManager zUIManager = Object.FindObjectOfType<ZUIManager>();
+        ZUIManager zUIManager = FindObjectOfType<ZUIManager>();
         zUIManager.OpenPopup("PopUp", videoFailed, "Alert", false);
         StopListeningAds();
     }
@@ -296,15 +296,15 @@ public class LevelCompleteListener : MonoBehaviour
     {
         // Second credit of the same amount, doubling the coins collected earlier.
         GameConstants.SetCoins(GameConstants.GetCoins() + coins, false);
-        collectButton.SetActive(value: false);
+        collectButton.SetActive(false);
         doubleUpButton.GetComponent<Button>().interactable = false;
         StopListeningAds();
     }
 
     private void OnCoinsCollected()
     {
-        collectButton.SetActive(value: false);
-        doubleUpButton.SetActive(value: true);
+        collectButton.SetActive(false);
+        doubleUpButton.SetActive(true);
         doubleUpButton.GetComponent<UIAnimation>().Play();
     }
 
