@@ -57,7 +57,7 @@ public class ZUIManager : MonoBehaviour
         if (CurActiveMenu && CurActiveMenu.PreviousMenu) OpenMenu(CurActiveMenu.PreviousMenu);
     }
 
-    public void OpenPopup(string popupName, string info, string title, bool flag)
+    public void OpenPopup(string popupName, string info, string title, bool isRateUs)
     {
         foreach (Popup popup in AllPopups)
         {
@@ -65,7 +65,7 @@ public class ZUIManager : MonoBehaviour
             popup.title.text = title;
             popup.info.text = info;
             PopUpMenuListener listener = popup.GetComponent<PopUpMenuListener>();
-            if (listener) listener.isRateUs = flag;
+            if (listener) listener.isRateUs = isRateUs;
             popup.gameObject.SetActive(false);
             popup.gameObject.SetActive(true);
             CurActivePopup = popup;
